@@ -1,0 +1,36 @@
+using ArcGIS.Desktop.Framework.Contracts;
+using ArcGIS.Desktop.Mapping;
+using MELVOLIN.Pro.Module.Model;
+
+namespace MELVOLIN.Pro.Module
+{
+    internal class CreateMelvolinTableFromStandaloneTable : Button
+    {
+        protected override void OnClick()
+        {
+            var mapView = MapView.Active;
+            var standaloneTable = GetSelectedStandaloneTable(mapView);
+
+            // Add is reached even when the lookup returned null.
+            var model = MelvolinTableModel.GetInstance();
+            model.Add(standaloneTable);
+        }
+
+        /// <summary>
+        /// Only the first selected standalone table is used. Returns null when no map is active or
+        /// no table is selected.
+        /// </summary>
+        private StandaloneTable? GetSelectedStandaloneTable(MapView? mapView)
+        {
+            if (mapView != null)
+            {
+                foreach (var standaloneTable in mapView.GetSelectedStandaloneTables())
+                {
+                    return standaloneTable;
+                }
+            }
+
+            return null;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Windows.Controls;
+using ArcGIS.Desktop.Framework.Contracts;
+using ArcGIS.Desktop.Framework.Controls;
+using MELVOLIN.Datasources;
+using MELVOLIN.Datasources.Model;
+using MELVOLIN.Pro.Module.ViewModel;
+
+namespace MELVOLIN.Pro.Module.View
+{
+    /// <summary>
+    /// Interaction logic for Open311QueryTablesourceView.xaml
+    /// </summary>
+    public partial class Open311QueryTablesourceView
+    {
+        public Open311QueryTablesourceView(Open311Tablesource tableSource)
+        {
+            InitializeComponent();
+            // If the view model throws, the view stays without a DataContext and the control shows
+            // unbound.
+            try
+            {
+                var viewModel = new Open311QueryTableViewModel(tableSource);
+                DataContext = viewModel;
+            }
+            catch (Exception)
+            {
+                // for alive debugging
+            }
+        } 
+        /// <summary>
+        /// Builds a view model with no table source on every read.
+        /// </summary>
+        internal Open311QueryTableViewModel DesignTimeViewModel => new Open311QueryTableViewModel(null);
+    }
+}

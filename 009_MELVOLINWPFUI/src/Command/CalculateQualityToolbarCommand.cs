@@ -1,0 +1,45 @@
+using ArcGIS.Desktop.Framework.Threading.Tasks;
+using System.Windows;
+using MELVOLIN.Contracts;
+using MELVOLIN.WPF.UI.ViewModel;
+using System.Threading;
+using System.Threading.Tasks;
+
+
+namespace MELVOLIN.WPF.UI.Command;
+
+/// <summary>
+/// Calculates the quality score in the background and passes the result on the thread that ran
+/// Execute.
+/// </summary>
+internal class CalculateQualityToolbarCommand : BaseToolbarCommand
+{
+
+    internal CalculateQualityToolbarCommand(MelvolinUserControlViewModel viewModel) : base(viewModel)
+    {
+    }
+
+
+    public override void Execute(object parameter)
+    {
+            // Task.Run keeps the calculation off the calling thread.
+            Task.Run(() =>
+            {
+                var result = MelvolinUserControlViewModel.CalculateQualityScore();
+                return result;
+            }).ContinueWith(task => // Continue on UI thread:
+            {
+                // If the calculation threw, reading Result throws an AggregateException inside the
+                // continuation.
+                var result = task.Result;
+                // FromCurrentSynchronizationContext requires Execute to run on the UI thread;
+                // otherwise it throws.
+                MelvolinUserControlViewModel.OnQualityScoreCalculated(result);
+            }, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
+
+    }
+
+    public string ButtonLabel => Resources.MelvolinUserControlViewResources.CalculateQualityToolbarCommandLabel;
+
+    public string ToolTip => Resources.MelvolinUserControlViewResources.CalculateQualityToolbarCommandTooltip;
+}
