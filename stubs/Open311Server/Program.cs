@@ -13,17 +13,21 @@ namespace Open311Server;
 
 /// <summary>
 /// Data file: { "jurisdiction_id": optional, "page_size": optional, "services": [...],
-/// "requests": [...] }. Services and requests are served as the file holds them.
+/// "requests": [...] }. Services and requests are served as the file holds them. Where the file
+/// names a jurisdiction, the service list asks for it and a query naming another gets 404.
 /// </summary>
 public sealed class Open311Server : IDisposable
 {
     private readonly HttpListener _listener = new HttpListener();
     private readonly JsonObject _data;
+    private readonly string _basePath;
 
     public Open311Server(string prefix, string dataFile)
     {
         _data = JsonNode.Parse(File.ReadAllText(dataFile))!.AsObject();
-        _listener.Prefixes.Add(prefix.EndsWith("/") ? prefix : prefix + "/");
+        prefix = prefix.EndsWith("/") ? prefix : prefix + "/";
+        _basePath = new Uri(prefix).AbsolutePath;
+        _listener.Prefixes.Add(prefix);
     }
 
     public static int Main(string[] args)
@@ -77,12 +81,18 @@ public sealed class Open311Server : IDisposable
     {
         var query = request.QueryString;
         var jurisdiction = (string)_data["jurisdiction_id"];
+        var path = request.Url!.AbsolutePath.Substring(_basePath.Length);
+        if (jurisdiction != null && query["jurisdiction_id"] == null && path == "services.json")
+        {
+            return (HttpStatusCode.BadRequest, Error(400, "jurisdiction_id required"));
+        }
+
         if (jurisdiction != null && query["jurisdiction_id"] != null && query["jurisdiction_id"] != jurisdiction)
         {
             return (HttpStatusCode.NotFound, Error(404, "jurisdiction_id not found"));
         }
 
-        switch (request.Url!.AbsolutePath.Split('/').Last())
+        switch (path)
         {
             case "services.json":
                 return (HttpStatusCode.OK, (_data["services"] ?? new JsonArray()).ToJsonString());
