@@ -113,7 +113,8 @@ namespace MELVOLIN.UI
         {
           collection[i].ParentCoordSystem = null;
         }
-        var content = JsonSerializer.Serialize(collection);
+        // Written as objects, so each favourite keeps its own properties (WKID, WKT, ...).
+        var content = JsonSerializer.Serialize(collection, typeof(System.Collections.Generic.IEnumerable<object>));
         File.WriteAllText(FavoritesFile, content);
       }    
     }

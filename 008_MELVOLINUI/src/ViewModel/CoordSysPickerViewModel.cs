@@ -432,7 +432,7 @@ namespace MELVOLIN.UI.ViewModel
         _coordSystems = new CoordSystemCategoryCollection();
         // The order fixes the indexes: 0 favourites, 1 geographic, 2 projected. ExpandFavorites
         // and the assignments after the loop rely on it.
-        _coordSystems.Add(new CoordSystemCategory(category: null, name:favorites)
+        _coordSystems.Add(new CoordSystemCategory(coordSystemBase: null, category: favorites)
         {
           CoordSystems = new ObservableCollection<ICoordSystem>(FavoritesClass.ReadFavorites().ToList())
         });
