@@ -1,5 +1,6 @@
 using Esri.FileGDB;
 using MELVOLIN.Contracts;
+using FieldType = Esri.FileGDB.FieldType;
 
 namespace MELVOLIN.Pro.Workflow
 {

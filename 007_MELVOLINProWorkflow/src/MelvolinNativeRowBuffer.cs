@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Esri.FileGDB;
 using MELVOLIN.Contracts;
+using FieldType = Esri.FileGDB.FieldType;
 
 namespace MELVOLIN.Pro.Workflow
 {

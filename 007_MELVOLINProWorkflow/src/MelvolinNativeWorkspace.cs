@@ -97,11 +97,11 @@ namespace MELVOLIN.Pro.Workflow
 				
 				switch (fieldDefinition.FieldType)
 				{
-					case MELVOLIN.Contracts.FieldType.Oid:
+					case MELVOLIN.Contracts.FieldType.OID:
 						fieldDef.Type = FieldType.FieldTypeOID;
 						createdOidField = true;
 						break;
-					case MELVOLIN.Contracts.FieldType.DateTime:
+					case MELVOLIN.Contracts.FieldType.Date:
 						fieldDef.Type = FieldType.FieldTypeDate;
 						break;
 					case MELVOLIN.Contracts.FieldType.Integer:
@@ -270,11 +270,11 @@ namespace MELVOLIN.Pro.Workflow
 
 					switch (fieldDefinition.FieldType)
 					{
-						case MELVOLIN.Contracts.FieldType.Oid:
+						case MELVOLIN.Contracts.FieldType.OID:
 							fieldDef.Type = FieldType.FieldTypeOID;
 							createdOidField = true;
 							break;
-						case MELVOLIN.Contracts.FieldType.DateTime:
+						case MELVOLIN.Contracts.FieldType.Date:
 							fieldDef.Type = FieldType.FieldTypeDate;
 							break;
 						case MELVOLIN.Contracts.FieldType.Integer:

@@ -229,7 +229,7 @@ namespace MELVOLIN.Pro.Workflow
                                         // A NaN coordinate stands for a missing location and gives
                                         // a null geometry, not a point at 0,0.
                                         double x = 0, y = 0;
-                                        record.GetPoint(ref x, ref y);
+                                        record.GetPoint(out x, out y);
                                         if (!double.IsNaN(x) && !double.IsNaN(y))
                                         {
                                             if (_logger.IsDebugEnabled)
