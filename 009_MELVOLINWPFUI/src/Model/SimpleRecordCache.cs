@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MELVOLIN.WPF.UI.Model.Utilities;
 
 namespace MELVOLIN.WPF.UI.Model;
 

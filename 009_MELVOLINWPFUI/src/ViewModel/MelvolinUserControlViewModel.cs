@@ -1,0 +1,500 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows.Input;
+using AxTable;
+using MELVOLIN.Contracts;
+using MELVOLIN.WPF.UI.Command;
+using MELVOLIN.WPF.UI.Model;
+
+namespace MELVOLIN.WPF.UI.ViewModel;
+
+/// <summary>
+/// The view model of one table tab: it wraps the table control, keeps the record cache while the
+/// table is connected to a dataset, and holds back qualifications asked for during a transaction
+/// until the transaction ends.
+/// </summary>
+public class MelvolinUserControlViewModel : INotifyPropertyChanged
+{
+    private string _sourceName;
+    private bool _isConnected;
+    private IDataset _connectedDataset;
+    private SimpleRecordCache _recordCache;
+    private TransactionChanges _transactionChanges;
+
+    public MelvolinUserControlViewModel()
+    {
+        AxCtrl = new AxTableControl();
+        Table.QualificationChanged += TableQualificationChanged;
+        AnalysisToolbarCommand = new AnalysisToolbarCommand(this);
+        AppendFileToolbarCommand = new AppendFileToolbarCommand(this);
+        CalculateQualityToolbarCommand = new CalculateQualityToolbarCommand(this);
+        ConnectionStatusToolbarCommand = new ConnectionStatusToolbarCommand(this);
+    }
+
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    /// <summary>
+    /// Raised when the connection is switched on or off.
+    /// </summary>
+    public event EventHandler ConnectionChanged;
+
+    /// <summary>
+    /// Raised when the qualified records change, unless SuppressEvents is set.
+    /// </summary>
+    public event EventHandler QualifiedRecordsChanged;
+
+    public event EventHandler<QualityScoreEventArgs> QualityScoreCalculated;
+
+    public AxTableControl AxCtrl { get; }
+
+    private AxTable.ITable Table => AxCtrl.Table;
+
+    public ICommand AnalysisToolbarCommand { get; }
+
+    public ICommand AppendFileToolbarCommand { get; }
+
+    public ICommand CalculateQualityToolbarCommand { get; }
+
+    public ICommand ConnectionStatusToolbarCommand { get; }
+
+    public string SourceName
+    {
+        get => _sourceName;
+        set
+        {
+            _sourceName = value;
+            OnPropertyChanged();
+        }
+    }
+
+    public IGeometryDefinition GeometryDefinition { get; set; }
+
+    public bool ShowAnalysisBar
+    {
+        get => AxCtrl.ShowAnalysisBar;
+        set
+        {
+            AxCtrl.ShowAnalysisBar = value;
+            OnPropertyChanged();
+        }
+    }
+
+    public bool IsConnected
+    {
+        get => _isConnected;
+        set
+        {
+            if (value == _isConnected)
+            {
+                return;
+            }
+
+            _isConnected = value;
+            OnPropertyChanged();
+            ConnectionChanged?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    /// <summary>
+    /// Connecting builds the record cache from the ids the records hold (each its own object id);
+    /// disconnecting drops it.
+    /// </summary>
+    public IDataset ConnectedDataset
+    {
+        get => _connectedDataset;
+        set
+        {
+            _connectedDataset = value;
+            _recordCache = null == value ? null : CreateRecordCache();
+            OnPropertyChanged();
+        }
+    }
+
+    public IRecordCache RecordCache => _recordCache;
+
+    public bool SuppressEvents { get; set; }
+
+    public bool IsInTransaction => null != _transactionChanges;
+
+    public IAttributeGroup Attributes => Table.Attributes;
+
+    public int RecordCount => Table.RecordCount;
+
+    public int QualifiedRecordCount => Table.QualifiedRecordCount;
+
+    public int LeafAttributeCount => Table.GetAllLeafAttributes().Count;
+
+    /// <summary>
+    /// The first leaf attribute holds the record ids.
+    /// </summary>
+    public IAttribute IdentifierAttribute => GetLeafAttributes().FirstOrDefault();
+
+    /// <summary>
+    /// The object ids of the qualified records; empty when every record is qualified.
+    /// </summary>
+    public ICollection<long> SelectedObjectIds
+    {
+        get
+        {
+            var objectIds = new List<long>();
+            if (QualifiedRecordCount == RecordCount)
+            {
+                return objectIds;
+            }
+
+            var idAttribute = IdentifierAttribute;
+            foreach (var record in Enumerate(Table.GetQualifiedRecords()))
+            {
+                if (TryGetId(record, idAttribute, out var id))
+                {
+                    objectIds.Add(null == _recordCache ? id : _recordCache.GetObjectId(id));
+                }
+            }
+
+            return objectIds;
+        }
+    }
+
+    public static void InitializeTableManager()
+    {
+        Interop.Table2COM.IManager manager = new Interop.Table2COM.ManagerClass();
+        manager.Initialize();
+    }
+
+    /// <summary>
+    /// The table speaks the user interface's language; its language files lie beside this assembly.
+    /// </summary>
+    internal static void SetLanguageForTable(LocalizableTable table)
+    {
+        table.SetLanguage(CultureInfo.CurrentUICulture.LCID,
+            Path.GetDirectoryName(typeof(MelvolinUserControlViewModel).Assembly.Location));
+    }
+
+    public static string GetDateTimeFormat()
+    {
+        var format = CultureInfo.CurrentCulture.DateTimeFormat;
+        return $"{format.ShortDatePattern} {format.LongTimePattern}";
+    }
+
+    public void Initialize()
+    {
+        SetLanguageForTable(LocalizableTable.CreateAxTableInstance(Table));
+    }
+
+    /// <summary>
+    /// With scanFormats, text attributes whose values read as numbers get the number format that
+    /// fits them (German or English separators).
+    /// </summary>
+    public void LoadFile(string fileName, bool useImportDefinition, bool append, bool scanFormats)
+    {
+        if (useImportDefinition)
+        {
+            ImportDefinitionEnvironment.UpdateTableOptions(Table);
+        }
+
+        Table.LoadFile(fileName, append);
+        if (scanFormats)
+        {
+            ScanFormats();
+        }
+    }
+
+    public void AppendFiles(string[] fileNames)
+    {
+        foreach (var fileName in fileNames)
+        {
+            LoadFile(fileName, true, true, true);
+        }
+
+        Refresh();
+    }
+
+    /// <summary>
+    /// Each row of the array becomes a record; column i goes to leaf attribute i.
+    /// </summary>
+    public void AppendRecords(ref Array records)
+    {
+        var attributes = GetLeafAttributes();
+        for (var row = 0; row < records.GetLength(0); row++)
+        {
+            var record = Table.CreateRecord();
+            for (var column = 0; column < attributes.Count; column++)
+            {
+                record[attributes[column]] = records.GetValue(row, column);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Fills the array, sized QualifiedRecordCount by LeafAttributeCount, with the qualified records.
+    /// </summary>
+    public void GetQualifiedRecordsAsArray(ref Array records)
+    {
+        var attributes = GetLeafAttributes();
+        var row = 0;
+        foreach (var record in Enumerate(Table.GetQualifiedRecords()))
+        {
+            for (var column = 0; column < attributes.Count; column++)
+            {
+                records.SetValue(record.get_Value(attributes[column]), row, column);
+            }
+
+            row++;
+        }
+    }
+
+    public IAttributeIterator GetAllLeafAttributes()
+    {
+        return Table.GetAllLeafAttributes();
+    }
+
+    /// <summary>
+    /// The coordinate attributes, X before Y; only those found.
+    /// </summary>
+    public IList<IAttribute> GetSortedShapeAttributes()
+    {
+        var visitor = new CoordinateAttributeVisitor();
+        visitor.VisitGroup(Table.Attributes);
+        var shapeAttributes = new List<IAttribute>();
+        if (null != visitor.XAttribute)
+        {
+            shapeAttributes.Add(visitor.XAttribute);
+        }
+
+        if (null != visitor.YAttribute)
+        {
+            shapeAttributes.Add(visitor.YAttribute);
+        }
+
+        return shapeAttributes;
+    }
+
+    public IRecord CreateRecord()
+    {
+        return Table.CreateRecord();
+    }
+
+    public void DeleteRecords(ICollection<long> objectIds)
+    {
+        foreach (var record in FindRecords(objectIds, IdentifierAttribute).Values)
+        {
+            Table.DeleteRecord(record);
+        }
+    }
+
+    /// <summary>
+    /// The records whose id attribute holds the id of one of the object ids, keyed by object id.
+    /// </summary>
+    public IDictionary<long, IRecord> FindRecords(ICollection<long> objectIds, IAttribute idAttribute)
+    {
+        return FindRecords(Table.GetAllRecords(), objectIds, idAttribute);
+    }
+
+    public IDictionary<long, IRecord> FindQualifiedRecords(ICollection<long> objectIds, IAttribute idAttribute)
+    {
+        return FindRecords(Table.GetQualifiedRecords(), objectIds, idAttribute);
+    }
+
+    /// <summary>
+    /// Qualifies the records of the object ids, or every record when there are none. During a
+    /// transaction only the last call counts, and it is applied when the transaction ends.
+    /// </summary>
+    public void QualifyRecords(ICollection<long> objectIds)
+    {
+        if (IsInTransaction)
+        {
+            _transactionChanges.SetSelection(objectIds);
+            return;
+        }
+
+        if (0 == objectIds.Count)
+        {
+            Table.QualifyAll();
+        }
+        else
+        {
+            Table.Qualify(FindRecords(objectIds, IdentifierAttribute).Values);
+        }
+    }
+
+    public void StartTransaction()
+    {
+        _transactionChanges = new TransactionChanges();
+    }
+
+    public void EndTransaction()
+    {
+        var changes = _transactionChanges;
+        _transactionChanges = null;
+        if (changes is { HasSelectionChanges: true })
+        {
+            QualifyRecords(changes.Selection);
+        }
+    }
+
+    public void CancelTransaction()
+    {
+        _transactionChanges = null;
+    }
+
+    public void Refresh()
+    {
+        AxCtrl.Refresh();
+    }
+
+    public ITableQualityResult CalculateQualityScore()
+    {
+        return CalculateQualityScore(Table, SourceName);
+    }
+
+    /// <summary>
+    /// Completeness: each attribute scores the percentage of records that hold a value (not empty
+    /// text), the table the mean of its attributes' scores; no records or attributes score 0.
+    /// </summary>
+    internal static ITableQualityResult CalculateQualityScore(AxTable.ITable table, string name)
+    {
+        var result = new TableQualityResult { Name = name };
+        var attributes = GetLeafAttributes(table);
+        var filled = new int[attributes.Count];
+        var records = Enumerate(table.GetAllRecords()).ToList();
+        foreach (var record in records)
+        {
+            for (var i = 0; i < attributes.Count; i++)
+            {
+                if (!string.IsNullOrWhiteSpace(record.get_Value(attributes[i])?.ToString()))
+                {
+                    filled[i]++;
+                }
+            }
+        }
+
+        for (var i = 0; i < attributes.Count; i++)
+        {
+            result.AttributeResults.Add(new AttributeQualityResult(result)
+            {
+                Name = attributes[i].Name,
+                Score = 0 == records.Count ? 0 : (int)Math.Round(100.0 * filled[i] / records.Count)
+            });
+        }
+
+        result.Score = 0 == attributes.Count ? 0 : (int)Math.Round(result.AttributeResults.Average(a => a.Score));
+        return result;
+    }
+
+    public void OnQualityScoreCalculated(ITableQualityResult result)
+    {
+        QualityScoreCalculated?.Invoke(this, new QualityScoreEventArgs(result));
+    }
+
+    protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
+    {
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+    }
+
+    private void TableQualificationChanged(object sender, EventArgs e)
+    {
+        if (!SuppressEvents)
+        {
+            QualifiedRecordsChanged?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    /// <summary>
+    /// Text attributes whose values read as numbers get the fitting number format.
+    /// </summary>
+    private void ScanFormats()
+    {
+        var scans = GetLeafAttributes().Where(a => "STRING" == a.DataType).Select(a => new AttributeFormatScan(a)).ToList();
+        foreach (var record in Enumerate(Table.GetAllRecords()))
+        {
+            scans.ForEach(scan => scan.Scan(record.get_Value(scan.Attribute)));
+        }
+
+        scans.ForEach(scan => scan.UpdateAttributeFormat());
+    }
+
+    private SimpleRecordCache CreateRecordCache()
+    {
+        var cache = new SimpleRecordCache(RecordCount);
+        var idAttribute = IdentifierAttribute;
+        foreach (var record in Enumerate(Table.GetAllRecords()))
+        {
+            if (TryGetId(record, idAttribute, out var id) && !cache.ContainsObjectId(id))
+            {
+                cache.Add(id, id);
+            }
+        }
+
+        return cache;
+    }
+
+    private IDictionary<long, IRecord> FindRecords(IRecordIterator records, ICollection<long> objectIds,
+        IAttribute idAttribute)
+    {
+        // While connected, the records hold the cache's ids, not the object ids.
+        var objectIdsById = new Dictionary<long, long>();
+        foreach (var objectId in objectIds)
+        {
+            var known = null != _recordCache && _recordCache.ContainsObjectId(objectId);
+            objectIdsById[known ? _recordCache.GetId(objectId) : objectId] = objectId;
+        }
+
+        var found = new Dictionary<long, IRecord>();
+        foreach (var record in Enumerate(records))
+        {
+            if (TryGetId(record, idAttribute, out var id) && objectIdsById.TryGetValue(id, out var objectId))
+            {
+                found[objectId] = record;
+            }
+        }
+
+        return found;
+    }
+
+    private List<IAttribute> GetLeafAttributes()
+    {
+        return GetLeafAttributes(Table);
+    }
+
+    private static List<IAttribute> GetLeafAttributes(AxTable.ITable table)
+    {
+        var iterator = table.GetAllLeafAttributes();
+        var attributes = new List<IAttribute>();
+        if (iterator.Start())
+        {
+            for (var i = 0; i < iterator.Count; i++)
+            {
+                if (iterator.MoveNext() is IAttribute attribute)
+                {
+                    attributes.Add(attribute);
+                }
+            }
+        }
+
+        return attributes;
+    }
+
+    private static IEnumerable<IRecord> Enumerate(IRecordIterator records)
+    {
+        if (records.Start())
+        {
+            for (var i = 0; i < records.Count; i++)
+            {
+                yield return records.MoveNext();
+            }
+        }
+    }
+
+    private static bool TryGetId(IRecord record, IAttribute idAttribute, out long id)
+    {
+        id = 0;
+        var value = record.get_Value(idAttribute);
+        return null != value &&
+               long.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out id);
+    }
+}
