@@ -118,7 +118,11 @@ namespace ArcGIS.Core.Data
             return (T)definition;
         }
 
-        public T OpenDataset<T>(string name) where T : Dataset => (T)(Dataset)new Table(this, Find(name));
+        public T OpenDataset<T>(string name) where T : Dataset
+        {
+            var data = Find(name);
+            return (T)(Dataset)(data.Definition is FeatureClassDefinition ? new FeatureClass(this, data) : new Table(this, data));
+        }
 
         private TableData Find(string name)
         {
@@ -219,6 +223,8 @@ namespace ArcGIS.Core.Data
 
         internal int OidIndex => _fields.ToList().FindIndex(f => f.FieldType == FieldType.OID);
 
+        public string GetObjectIDField() => OidIndex < 0 ? string.Empty : _fields[OidIndex].Name;
+
         public int FindField(string name)
         {
             for (var i = 0; i < _fields.Count; i++)
@@ -304,22 +310,105 @@ namespace ArcGIS.Core.Data
         }
 
         /// <summary>
-        /// Every row; the stand-in's query filter sets no condition.
+        /// The rows the query filter selects; without a filter or where clause, every row.
         /// </summary>
         public RowCursor Search(QueryFilter queryFilter, bool useRecyclingCursor = true)
         {
             lock (_data)
             {
-                return new RowCursor(_data.Definition, _data.Rows.ToList());
+                var match = QueryFilter.Matcher(queryFilter, _data.Definition);
+                return new RowCursor(_data.Definition, _data.Rows.Where(match).ToList());
             }
         }
+
+        public Selection Select(QueryFilter queryFilter)
+        {
+            var objectIds = new List<long>();
+            using (var cursor = Search(queryFilter))
+            {
+                while (cursor.MoveNext())
+                {
+                    objectIds.Add(cursor.Current.GetObjectID());
+                }
+            }
+
+            return new Selection(objectIds);
+        }
+
+        /// <summary>
+        /// A table of this stand-in is never joined.
+        /// </summary>
+        public bool IsJoinedTable() => false;
+
+        public Join GetJoin() => throw new InvalidOperationException($"{GetName()} is not joined.");
     }
 
     /// <summary>
-    /// A query without conditions: it selects every row.
+    /// A feature class: a table whose definition has a shape.
+    /// </summary>
+    public class FeatureClass : Table
+    {
+        internal FeatureClass(Geodatabase geodatabase, TableData data) : base(geodatabase, data)
+        {
+        }
+
+        public new FeatureClassDefinition GetDefinition() => (FeatureClassDefinition)base.GetDefinition();
+    }
+
+    /// <summary>
+    /// The join of a table with its origin table.
+    /// </summary>
+    public class Join
+    {
+        private readonly Table _originTable;
+
+        internal Join(Table originTable) => _originTable = originTable;
+
+        public Table GetOriginTable() => _originTable;
+    }
+
+    /// <summary>
+    /// The object ids of selected rows.
+    /// </summary>
+    public class Selection
+    {
+        private readonly IReadOnlyList<long> _objectIds;
+
+        public Selection(IEnumerable<long> objectIds) => _objectIds = objectIds.ToList();
+
+        public int GetCount() => _objectIds.Count;
+
+        public IReadOnlyList<long> GetObjectIDs() => _objectIds;
+    }
+
+    /// <summary>
+    /// A query. Its where clause may be empty (every row) or name object ids, the only condition
+    /// its callers write: "FIELD IN (1,2,3)".
     /// </summary>
     public class QueryFilter
     {
+        public string WhereClause { get; set; }
+
+        internal static Func<object[], bool> Matcher(QueryFilter queryFilter, TableDefinition definition)
+        {
+            var clause = queryFilter?.WhereClause;
+            if (string.IsNullOrWhiteSpace(clause))
+            {
+                return _ => true;
+            }
+
+            var open = clause.IndexOf(" IN (", StringComparison.OrdinalIgnoreCase);
+            var index = open < 0 ? -1 : definition.FindField(clause.Substring(0, open).Trim());
+            if (index < 0 || !clause.TrimEnd().EndsWith(")"))
+            {
+                throw new NotSupportedException($"The where clause {clause} is not supported.");
+            }
+
+            var list = clause.Substring(open + 5).TrimEnd().TrimEnd(')');
+            var ids = new HashSet<long>(list.Split(',', StringSplitOptions.RemoveEmptyEntries)
+                .Select(id => long.Parse(id.Trim(), CultureInfo.InvariantCulture)));
+            return values => values[index] != null && ids.Contains(System.Convert.ToInt64(values[index], CultureInfo.InvariantCulture));
+        }
     }
 
     /// <summary>
@@ -399,6 +488,15 @@ namespace ArcGIS.Core.Data
         }
 
         public long GetObjectID() => (long)Values[Definition.OidIndex];
+
+        public IReadOnlyList<Field> GetFields() => Definition.GetFields();
+
+        public int FindField(string name) => Definition.FindField(name);
+
+        /// <summary>
+        /// A row of this stand-in is read as it is stored: none of its values has changed.
+        /// </summary>
+        public bool HasValueChanged(int index) => false;
     }
 
     public class RowCursor : IDisposable

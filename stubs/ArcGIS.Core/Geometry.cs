@@ -28,6 +28,8 @@ namespace ArcGIS.Core.Geometry
     public abstract class Geometry
     {
         public SpatialReference SpatialReference { get; internal set; }
+
+        public abstract bool IsEmpty { get; }
     }
 
     public class MapPoint : Geometry
@@ -35,6 +37,8 @@ namespace ArcGIS.Core.Geometry
         public double X { get; internal set; }
 
         public double Y { get; internal set; }
+
+        public override bool IsEmpty => double.IsNaN(X) || double.IsNaN(Y);
     }
 
     public class MapPointBuilder : Internal.Geometry.GeometryBuilderBase<MapPoint>

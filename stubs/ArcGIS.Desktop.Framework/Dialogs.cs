@@ -19,6 +19,10 @@ namespace ArcGIS.Desktop.Framework.Dialogs
             System.Windows.MessageBox.Show(owner, messageText, caption);
 
         public static MessageBoxResult Show(Window owner, string messageText, string caption,
+            MessageBoxButton button) =>
+            System.Windows.MessageBox.Show(owner, messageText, caption, button);
+
+        public static MessageBoxResult Show(Window owner, string messageText, string caption,
             MessageBoxButton button, MessageBoxImage icon) =>
             System.Windows.MessageBox.Show(owner, messageText, caption, button, icon);
     }

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Wellenia.Desktop.InfoZoom.Licensing;
 using Wellenia.Licensing;
+using LicenseManager = Wellenia.Desktop.InfoZoom.Licensing.LicenseManager;
 
 namespace MELVOLIN.Pro.Module.License;
 

@@ -101,10 +101,10 @@ namespace MELVOLIN.Pro.Module.License
                             // it is not yet activated.
                             if (!newLicense.IsActivationNeeded())
                             {
-                                // Any state other than Available is logged and returns before
+                                // Any state other than Enabled is logged and returns before
                                 // LicensedActivated is called.
                                 var activationResult = MelvolinModule.StateCheck(true);
-                                if (activationResult != ArcGIS.Desktop.Framework.Contracts.ExtensionState.Available)
+                                if (activationResult != ArcGIS.Desktop.Framework.Contracts.ExtensionState.Enabled)
                                 {
                                     _logger.Error("Unexpected behaviour: TryActivation failed here");
                                     this.UpdateLicenseStatusText();

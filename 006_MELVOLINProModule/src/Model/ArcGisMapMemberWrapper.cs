@@ -13,6 +13,7 @@ using MELVOLIN.Contracts;
 using MELVOLIN.Pro.Workflow;
 using ArcGIS.Desktop.Editing.Events;
 using ArcGIS.Core.Events;
+using GeometryType = ArcGIS.Core.Geometry.GeometryType;
 
 namespace MELVOLIN.Pro.Module.Model
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using ArcGIS.Desktop.Framework.Contracts;
 using ArcGIS.Desktop.Framework.Controls;
 using MELVOLIN.Datasources;
-using MELVOLIN.Datasources.Model;
 using MELVOLIN.Pro.Module.ViewModel;
 
 namespace MELVOLIN.Pro.Module.View

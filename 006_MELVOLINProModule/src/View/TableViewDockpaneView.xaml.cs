@@ -20,7 +20,8 @@ namespace MELVOLIN.Pro.Module.View
         public TableViewDockpaneView()
         {
             InitializeComponent();
-            QualityColumn.Header = Resources.DockPaneResources.CompletenessColumnName;
+            QualityColumn.Header = Module.Resources.DockPaneResources.CompletenessColumnName;
+            AttributeColumn.Header = Module.Resources.DockPaneResources.AttributeColumnName;
         }
 
         /// <summary>

@@ -381,6 +381,20 @@ namespace MELVOLIN.Pro.Module.ViewModel
         /// <value>The close action.</value>
         public Action CloseAction { get; set; }
 
+        public string TitleLabel => Resources.ImportFileView.TitleLabel;
+
+        public string FileLabel => Resources.ImportFileView.FileLabel;
+
+        public string DefinitionLabel => Resources.ImportFileView.DefinitionLabel;
+
+        public string StartRecordLabel => Resources.ImportFileView.StartRecordLabel;
+
+        public string RecordCountLabel => Resources.ImportFileView.RecordCountLabel;
+
+        public string ApproveButtonLabel => Resources.ImportFileView.ApproveButtonLabel;
+
+        public string CancelButtonLabel => Resources.ImportFileView.CancelButtonLabel;
+
         public string TableNameLabel => Resources.ImportFileView.TableNameLabel;
 
         public string DelimiterLabel => Resources.ImportFileView.DelimiterLabel;

@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Globalization;
+using System.Runtime.CompilerServices;
+using System.Windows.Input;
+using MELVOLIN.Contracts;
+using MELVOLIN.Pro.Module.Command;
+using MELVOLIN.Pro.Module.Model;
+using MELVOLIN.WPF.UI.Model;
+using MELVOLIN.WPF.UI.View;
+using MELVOLIN.WPF.UI.ViewModel;
+
+namespace MELVOLIN.Pro.Module.ViewModel
+{
+    /// <summary>
+    /// The table tabs of the dock pane and the one shown.
+    /// </summary>
+    internal class TableViewsViewModel : INotifyPropertyChanged
+    {
+        private MelvolinTabItem _selectedTabItem;
+
+        public ObservableCollection<MelvolinTabItem> TabItems { get; } = new ObservableCollection<MelvolinTabItem>();
+
+        public MelvolinTabItem SelectedTabItem
+        {
+            get => _selectedTabItem;
+            set
+            {
+                _selectedTabItem = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public ICommand CloseTabItemCommand { get; } = new CloseTabItemCommand();
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// The quality scores calculated in the tab go to the dock pane's results.
+        /// </summary>
+        internal void AddTabItem(MelvolinTabItem tabItem, bool select)
+        {
+            TabItems.Add(tabItem);
+            tabItem.MelvolinView.ViewModel.QualityScoreCalculated += OnQualityScoreCalculated;
+            if (select)
+            {
+                SelectedTabItem = tabItem;
+            }
+        }
+
+        internal void RemoveTabItem(MelvolinTabItem tabItem)
+        {
+            if (TabItems.Remove(tabItem))
+            {
+                tabItem.MelvolinView.ViewModel.QualityScoreCalculated -= OnQualityScoreCalculated;
+            }
+        }
+
+        /// <summary>
+        /// Selects the tab and shows the dock pane.
+        /// </summary>
+        internal void ShowTabItem(MelvolinTabItem tabItem)
+        {
+            SelectedTabItem = tabItem;
+            TableViewDockpaneViewModel.GetInstance()?.Activate();
+        }
+
+        /// <summary>
+        /// Opens the rows (a value per field) as a new tab and shows it.
+        /// </summary>
+        internal void AddTable(string name, IEnumerable<IFieldDefinition> fieldDefinitions, IList<object[]> rows,
+            IGeometryDefinition geometryDefinition)
+        {
+            var viewModel = new MelvolinUserControlViewModel { SourceName = name, GeometryDefinition = geometryDefinition };
+            var tabItem = new MelvolinTabItem { Header = name, MelvolinView = new MelvolinUserControl(viewModel) };
+            var fieldCount = 0;
+            foreach (var fieldDefinition in fieldDefinitions)
+            {
+                viewModel.Attributes.AddAttribute(fieldDefinition.FieldName, GetFormat(fieldDefinition.FieldType));
+                fieldCount++;
+            }
+
+            Array records = new object[rows.Count, fieldCount];
+            for (var i = 0; i < rows.Count; i++)
+            {
+                for (var j = 0; j < fieldCount; j++)
+                {
+                    records.SetValue(rows[i][j], i, j);
+                }
+            }
+
+            viewModel.AppendRecords(ref records);
+            AddTabItem(tabItem, true);
+            viewModel.Refresh();
+            ShowTabItem(tabItem);
+        }
+
+        /// <summary>
+        /// The attribute formats of the field types, as for a dataset's fields (MelvolinTableModel).
+        /// </summary>
+        private static string GetFormat(FieldType fieldType)
+        {
+            switch (fieldType)
+            {
+                case FieldType.Date:
+                    return MelvolinUserControlViewModel.GetDateTimeFormat();
+                case FieldType.Integer:
+                case FieldType.SmallInteger:
+                case FieldType.RowID:
+                    return "####";
+                case FieldType.Double:
+                case FieldType.Single:
+                    return $"####{CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator}######";
+                default:
+                    return "";
+            }
+        }
+
+        private static void OnQualityScoreCalculated(object sender, QualityScoreEventArgs evt)
+        {
+            TableViewDockpaneViewModel.GetInstance()?.AddQualityResult(evt.Result);
+        }
+
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}
