@@ -215,13 +215,14 @@ namespace ArcGIS.Core.Data
         {
             _name = name;
             _fields = fields;
+            OidIndex = fields.ToList().FindIndex(f => f.FieldType == FieldType.OID);
         }
 
         public string GetName() => _name;
 
         public IReadOnlyList<Field> GetFields() => _fields;
 
-        internal int OidIndex => _fields.ToList().FindIndex(f => f.FieldType == FieldType.OID);
+        internal int OidIndex { get; }
 
         public string GetObjectIDField() => OidIndex < 0 ? string.Empty : _fields[OidIndex].Name;
 

@@ -1,5 +1,5 @@
 // Stand-in for the ArcGIS Pro host's project events (ArcGIS.Desktop.Core.Events). The host raises
-// them; Publish delivers to the subscribers.
+// them; without the host nothing does, so a subscription is only its token.
 using System;
 using System.Threading.Tasks;
 using ArcGIS.Core.Events;
@@ -12,11 +12,7 @@ namespace ArcGIS.Desktop.Core.Events
 
     public static class ProjectClosingEvent
     {
-        private static readonly EventSubscribers<ProjectClosingEventArgs> Subscribers = new EventSubscribers<ProjectClosingEventArgs>();
-
         public static SubscriptionToken Subscribe(Func<ProjectClosingEventArgs, Task> action, bool keepSubscriberAlive = false) =>
-            Subscribers.Subscribe(action);
-
-        public static Task Publish(ProjectClosingEventArgs args) => Subscribers.Publish(args);
+            new SubscriptionToken();
     }
 }

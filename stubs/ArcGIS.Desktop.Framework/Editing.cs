@@ -1,5 +1,5 @@
 // Stand-in for the ArcGIS Pro host's edit events (ArcGIS.Desktop.Editing.Events). The host raises
-// them; Publish delivers to the subscribers (row changes to those of the changed row's table).
+// them; without the host nothing does, so a subscription is only its token.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,12 +48,8 @@ namespace ArcGIS.Desktop.Editing.Events
 
     public static class EditCompletedEvent
     {
-        private static readonly EventSubscribers<EditCompletedEventArgs> Subscribers = new EventSubscribers<EditCompletedEventArgs>();
-
         public static SubscriptionToken Subscribe(Func<EditCompletedEventArgs, Task> action, bool keepSubscriberAlive = false) =>
-            Subscribers.Subscribe(action);
-
-        public static Task Publish(EditCompletedEventArgs args) => Subscribers.Publish(args);
+            new SubscriptionToken();
     }
 
     public class RowChangedEventArgs
@@ -65,45 +61,11 @@ namespace ArcGIS.Desktop.Editing.Events
 
     public static class RowChangedEvent
     {
-        private static readonly Dictionary<Table, EventSubscribers<RowChangedEventArgs>> Subscribers =
-            new Dictionary<Table, EventSubscribers<RowChangedEventArgs>>();
-
-        public static SubscriptionToken Subscribe(Action<RowChangedEventArgs> action, Table table, bool keepSubscriberAlive = false)
-        {
-            lock (Subscribers)
-            {
-                if (!Subscribers.TryGetValue(table, out var subscribers))
-                {
-                    Subscribers[table] = subscribers = new EventSubscribers<RowChangedEventArgs>();
-                }
-
-                return subscribers.Subscribe(action);
-            }
-        }
+        public static SubscriptionToken Subscribe(Action<RowChangedEventArgs> action, Table table, bool keepSubscriberAlive = false) =>
+            new SubscriptionToken();
 
         public static void Unsubscribe(SubscriptionToken token)
         {
-            lock (Subscribers)
-            {
-                foreach (var subscribers in Subscribers.Values)
-                {
-                    subscribers.Unsubscribe(token);
-                }
-            }
-        }
-
-        /// <summary>
-        /// Delivers a changed row of the table to the table's subscribers.
-        /// </summary>
-        public static Task Publish(Table table, RowChangedEventArgs args)
-        {
-            EventSubscribers<RowChangedEventArgs> subscribers;
-            lock (Subscribers)
-            {
-                Subscribers.TryGetValue(table, out subscribers);
-            }
-
-            return subscribers?.Publish(args) ?? Task.CompletedTask;
         }
     }
 }

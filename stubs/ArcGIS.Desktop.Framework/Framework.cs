@@ -2,7 +2,6 @@
 // application with its states, modules and dock panes, and the plug-in kinds an add-in derives
 // from. The host creates the add-in's module, buttons and dock panes from its Config.daml; this
 // stand-in loads no add-in, so it finds none of them.
-using System.Collections.Generic;
 using ArcGIS.Desktop.Framework.Contracts;
 
 namespace ArcGIS.Desktop.Framework
@@ -19,34 +18,17 @@ namespace ArcGIS.Desktop.Framework
     }
 
     /// <summary>
-    /// The states that are on; a condition of Config.daml holds while its states are on.
+    /// The states that the conditions of Config.daml test; the host evaluates them, so here
+    /// switching a state changes nothing.
     /// </summary>
     public class ApplicationState
     {
-        private readonly HashSet<string> _states = new HashSet<string>();
-
         public void Activate(string id)
         {
-            lock (_states)
-            {
-                _states.Add(id);
-            }
         }
 
         public void Deactivate(string id)
         {
-            lock (_states)
-            {
-                _states.Remove(id);
-            }
-        }
-
-        public bool Contains(string id)
-        {
-            lock (_states)
-            {
-                return _states.Contains(id);
-            }
         }
     }
 

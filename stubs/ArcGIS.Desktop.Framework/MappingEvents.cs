@@ -1,8 +1,7 @@
 // Stand-in for the ArcGIS Pro host's map events (ArcGIS.Desktop.Mapping.Events). The host raises
-// them; Publish delivers to the subscribers.
+// them; without the host nothing does, so a subscription is only its token.
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using ArcGIS.Core.Events;
 
 namespace ArcGIS.Desktop.Mapping.Events
@@ -37,22 +36,14 @@ namespace ArcGIS.Desktop.Mapping.Events
 
     public static class LayersRemovedEvent
     {
-        private static readonly EventSubscribers<LayerEventsArgs> Subscribers = new EventSubscribers<LayerEventsArgs>();
-
         public static SubscriptionToken Subscribe(Action<LayerEventsArgs> action, bool keepSubscriberAlive = false) =>
-            Subscribers.Subscribe(action);
-
-        public static Task Publish(LayerEventsArgs args) => Subscribers.Publish(args);
+            new SubscriptionToken();
     }
 
     public static class StandaloneTablesRemovedEvent
     {
-        private static readonly EventSubscribers<StandaloneTableEventArgs> Subscribers = new EventSubscribers<StandaloneTableEventArgs>();
-
         public static SubscriptionToken Subscribe(Action<StandaloneTableEventArgs> action, bool keepSubscriberAlive = false) =>
-            Subscribers.Subscribe(action);
-
-        public static Task Publish(StandaloneTableEventArgs args) => Subscribers.Publish(args);
+            new SubscriptionToken();
     }
 
     /// <summary>
@@ -60,21 +51,13 @@ namespace ArcGIS.Desktop.Mapping.Events
     /// </summary>
     public static class TOCSelectionChangedEvent
     {
-        private static readonly EventSubscribers<MapViewEventArgs> Subscribers = new EventSubscribers<MapViewEventArgs>();
-
         public static SubscriptionToken Subscribe(Action<MapViewEventArgs> action, bool keepSubscriberAlive = false) =>
-            Subscribers.Subscribe(action);
-
-        public static Task Publish(MapViewEventArgs args) => Subscribers.Publish(args);
+            new SubscriptionToken();
     }
 
     public static class MapSelectionChangedEvent
     {
-        private static readonly EventSubscribers<MapSelectionChangedEventArgs> Subscribers = new EventSubscribers<MapSelectionChangedEventArgs>();
-
         public static SubscriptionToken Subscribe(Action<MapSelectionChangedEventArgs> action, bool keepSubscriberAlive = false) =>
-            Subscribers.Subscribe(action);
-
-        public static Task Publish(MapSelectionChangedEventArgs args) => Subscribers.Publish(args);
+            new SubscriptionToken();
     }
 }

@@ -1143,6 +1143,28 @@ namespace MELVOLIN.Pro.Module.Model
             return objectIds;
         }
 
+        /// <summary>
+        /// The format of a table attribute for a field of this type: dates in the culture's date
+        /// and time, numbers with its decimal separator, anything else as text.
+        /// </summary>
+        internal static string GetAttributeFormat(MELVOLIN.Contracts.FieldType fieldType)
+        {
+            switch (fieldType)
+            {
+                case MELVOLIN.Contracts.FieldType.Date:
+                    return MelvolinUserControlViewModel.GetDateTimeFormat();
+                case MELVOLIN.Contracts.FieldType.Integer:
+                case MELVOLIN.Contracts.FieldType.SmallInteger:
+                case MELVOLIN.Contracts.FieldType.RowID:
+                    return "####";
+                case MELVOLIN.Contracts.FieldType.Double:
+                case MELVOLIN.Contracts.FieldType.Single:
+                    return $"####{CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator}######";
+                default:
+                    return "";
+            }
+        }
+
         private void SaveAdd(IArcGisMapMemberWrapper dataset, MelvolinUserControlViewModel melvolinViewModel,
             TaskScheduler uiThread, ProgressEventArgs evt)
         {
@@ -1232,30 +1254,12 @@ namespace MELVOLIN.Pro.Module.Model
                     }
                     else
                     {
-                        var numberDecimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
-                        // ReSharper disable once MergeIntoPattern
-                        switch (calculatedField.FieldType)
+                        // Geometry never reaches this point from the loop above, because only
+                        // OID and the listed scalar types are added to calculatedFields.
+                        if (MELVOLIN.Contracts.FieldType.Geometry != calculatedField.FieldType)
                         {
-                            // Geometry never reaches this switch from the loop above, because only
-                            // OID and the listed scalar types are added to calculatedFields.
-                            case MELVOLIN.Contracts.FieldType.Geometry:
-                                break;
-                            case MELVOLIN.Contracts.FieldType.Date:
-                                var format = MelvolinUserControlViewModel.GetDateTimeFormat();
-                                melvolinViewModel.Attributes.AddAttribute(calculatedField.OriginalName, format);
-                                break;
-                            case MELVOLIN.Contracts.FieldType.Integer:
-                            case MELVOLIN.Contracts.FieldType.SmallInteger:
-                                melvolinViewModel.Attributes.AddAttribute(calculatedField.OriginalName, "####");
-                                break;
-                            case MELVOLIN.Contracts.FieldType.Double:
-                            case MELVOLIN.Contracts.FieldType.Single:
-                                melvolinViewModel.Attributes.AddAttribute(calculatedField.OriginalName,
-                                    $"####{numberDecimalSeparator}######");
-                                break;
-                            default:
-                                melvolinViewModel.Attributes.AddAttribute(calculatedField.OriginalName, "");
-                                break;
+                            melvolinViewModel.Attributes.AddAttribute(calculatedField.OriginalName,
+                                GetAttributeFormat(calculatedField.FieldType));
                         }
                     }
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using MELVOLIN.Contracts;
@@ -78,7 +77,8 @@ namespace MELVOLIN.Pro.Module.ViewModel
             var fieldCount = 0;
             foreach (var fieldDefinition in fieldDefinitions)
             {
-                viewModel.Attributes.AddAttribute(fieldDefinition.FieldName, GetFormat(fieldDefinition.FieldType));
+                viewModel.Attributes.AddAttribute(fieldDefinition.FieldName,
+                    MelvolinTableModel.GetAttributeFormat(fieldDefinition.FieldType));
                 fieldCount++;
             }
 
@@ -95,27 +95,6 @@ namespace MELVOLIN.Pro.Module.ViewModel
             AddTabItem(tabItem, true);
             viewModel.Refresh();
             ShowTabItem(tabItem);
-        }
-
-        /// <summary>
-        /// The attribute formats of the field types, as for a dataset's fields (MelvolinTableModel).
-        /// </summary>
-        private static string GetFormat(FieldType fieldType)
-        {
-            switch (fieldType)
-            {
-                case FieldType.Date:
-                    return MelvolinUserControlViewModel.GetDateTimeFormat();
-                case FieldType.Integer:
-                case FieldType.SmallInteger:
-                case FieldType.RowID:
-                    return "####";
-                case FieldType.Double:
-                case FieldType.Single:
-                    return $"####{CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator}######";
-                default:
-                    return "";
-            }
         }
 
         private static void OnQualityScoreCalculated(object sender, QualityScoreEventArgs evt)
