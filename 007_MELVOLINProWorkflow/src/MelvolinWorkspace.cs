@@ -339,18 +339,18 @@ namespace MELVOLIN.Pro.Workflow
             return true;
         }
 
-        private static string ValidateName(string name, string firstChar)
+        public static string ValidateName(string name, string firstChar)
         {
             // can't start with a number problem found in sharing tables. expose?        
-            var pattern = "^[^a-z^A-Z]";
+            var pattern = "^(?=[^a-z^A-Z])";
             // Inside the brackets "^" is a literal character, so a caret is kept in names while
             // other non-alphanumerics become "_".
             var pattern2 = "[^a-z^A-Z^0-9]";
             var replacement = firstChar;
             var replacement2 = "_";
 
-            // Only the first character is replaced by the prefix. For example "9abc" becomes
-            // "t_abc" and loses the digit. An empty name stays empty.
+            // The prefix goes in front of a name that starts with another character than a
+            // letter. For example "9abc" becomes "t_9abc". An empty name stays empty.
             name = Regex.Replace(name, pattern, replacement);
             name = Regex.Replace(name, pattern2, replacement2);
 

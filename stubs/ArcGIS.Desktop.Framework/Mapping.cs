@@ -1,8 +1,10 @@
 // Stand-in for the ArcGIS Pro host's maps (ArcGIS.Desktop.Mapping). No map view is open here.
 // Layers and standalone tables show the rows of their table, keep a selection and describe their
-// fields.
+// fields; the factories add a geodatabase's dataset to a map.
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using ArcGIS.Core.Data;
 
@@ -33,7 +35,45 @@ namespace ArcGIS.Desktop.Mapping
     {
         public string Name { get; }
 
+        public IReadOnlyList<Layer> Layers { get; } = new List<Layer>();
+
         public IReadOnlyList<StandaloneTable> StandaloneTables { get; } = new List<StandaloneTable>();
+
+        /// <summary>
+        /// Opens the dataset that a path names inside its file geodatabase folder.
+        /// </summary>
+        internal static T OpenDataset<T>(Uri dataUri) where T : Table
+        {
+            var path = dataUri.LocalPath;
+            using var geodatabase = new Geodatabase(new FileGeodatabaseConnectionPath(new Uri(Path.GetDirectoryName(path))));
+            return geodatabase.OpenDataset<T>(Path.GetFileName(path));
+        }
+    }
+
+    public class LayerFactory
+    {
+        public static LayerFactory Instance { get; } = new LayerFactory();
+
+        public FeatureLayer CreateFeatureLayer(Uri dataUri, Map map)
+        {
+            var featureClass = Map.OpenDataset<FeatureClass>(dataUri);
+            var layer = new FeatureLayer(featureClass.GetName(), featureClass);
+            ((List<Layer>)map.Layers).Add(layer);
+            return layer;
+        }
+    }
+
+    public class StandaloneTableFactory
+    {
+        public static StandaloneTableFactory Instance { get; } = new StandaloneTableFactory();
+
+        public StandaloneTable CreateStandaloneTable(Uri dataUri, Map map)
+        {
+            var table = Map.OpenDataset<Table>(dataUri);
+            var standaloneTable = new StandaloneTable(table.GetName(), table);
+            ((List<StandaloneTable>)map.StandaloneTables).Add(standaloneTable);
+            return standaloneTable;
+        }
     }
 
     public enum ConnectionStatus

@@ -9,5 +9,11 @@ namespace AxTable
         public ITable Table { get; } = new Table();
 
         public bool ShowAnalysisBar { get; set; }
+
+        public bool ShowNavigationBar { get; set; }
+
+        public bool ShowQueryBar { get; set; }
+
+        public bool ReadOnly { get; set; }
     }
 }

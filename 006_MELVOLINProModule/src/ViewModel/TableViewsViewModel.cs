@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
+using ArcGIS.Desktop.Framework.Threading.Tasks;
+using ArcGIS.Desktop.Mapping;
 using MELVOLIN.Contracts;
 using MELVOLIN.Pro.Module.Command;
 using MELVOLIN.Pro.Module.Model;
@@ -37,12 +40,14 @@ namespace MELVOLIN.Pro.Module.ViewModel
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// The quality scores calculated in the tab go to the dock pane's results.
+        /// The quality scores calculated in the tab go to the dock pane's results; a table it
+        /// exports goes to the map.
         /// </summary>
         internal void AddTabItem(MelvolinTabItem tabItem, bool select)
         {
             TabItems.Add(tabItem);
             tabItem.MelvolinView.ViewModel.QualityScoreCalculated += OnQualityScoreCalculated;
+            tabItem.MelvolinView.ViewModel.TableExported += OnTableExported;
             if (select)
             {
                 SelectedTabItem = tabItem;
@@ -54,6 +59,7 @@ namespace MELVOLIN.Pro.Module.ViewModel
             if (TabItems.Remove(tabItem))
             {
                 tabItem.MelvolinView.ViewModel.QualityScoreCalculated -= OnQualityScoreCalculated;
+                tabItem.MelvolinView.ViewModel.TableExported -= OnTableExported;
             }
         }
 
@@ -100,6 +106,32 @@ namespace MELVOLIN.Pro.Module.ViewModel
         private static void OnQualityScoreCalculated(object sender, QualityScoreEventArgs evt)
         {
             TableViewDockpaneViewModel.GetInstance()?.AddQualityResult(evt.Result);
+        }
+
+        /// <summary>
+        /// Adds the exported dataset to the active map, as a feature layer or a standalone table,
+        /// and connects the tab to it when the export asks for it.
+        /// </summary>
+        private async void OnTableExported(object sender, TableExportedEventArgs evt)
+        {
+            var map = MapView.Active?.Map;
+            if (null == map)
+            {
+                ArcGIS.Desktop.Framework.Dialogs.MessageBox.Show(LocalizationResources.NoMapExists,
+                    LocalizationResources.MessageBoxCaption);
+                return;
+            }
+
+            var result = evt.ExportResult;
+            var uri = new Uri(result.ConnectionPath);
+            var mapMember = await QueuedTask.Run(() => result.IsLayer
+                ? (MapMember)LayerFactory.Instance.CreateFeatureLayer(uri, map)
+                : StandaloneTableFactory.Instance.CreateStandaloneTable(uri, map));
+            if (result.ShouldBeRegistered)
+            {
+                MelvolinTableModel.GetInstance().Register(mapMember,
+                    TabItems.First(tabItem => tabItem.MelvolinView.ViewModel == sender));
+            }
         }
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)

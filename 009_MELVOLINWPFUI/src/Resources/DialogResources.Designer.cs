@@ -75,5 +75,14 @@ namespace MELVOLIN.WPF.UI.Resources {
                 return ResourceManager.GetString("OpenFileTitle", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save Table.
+        /// </summary>
+        internal static string SaveFileTitle {
+            get {
+                return ResourceManager.GetString("SaveFileTitle", resourceCulture);
+            }
+        }
     }
 }

@@ -104,7 +104,7 @@ namespace MELVOLIN.WPF.UI.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Disconnect.
+        ///   Looks up a localized string similar to Connected.
         /// </summary>
         internal static string ConnectionStatusToolbarCommandLabel {
             get {
@@ -113,11 +113,182 @@ namespace MELVOLIN.WPF.UI.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Disconnects the table from its dataset..
+        ///   Looks up a localized string similar to Checked while the table is connected to its dataset; uncheck to disconnect..
         /// </summary>
         internal static string ConnectionStatusToolbarCommandToolTip {
             get {
                 return ResourceManager.GetString("ConnectionStatusToolbarCommandToolTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Navigation.
+        /// </summary>
+        internal static string NavigationToolbarCommandLabel {
+            get {
+                return ResourceManager.GetString("NavigationToolbarCommandLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Shows or hides the navigation bar..
+        /// </summary>
+        internal static string NavigationToolbarCommandToolTip {
+            get {
+                return ResourceManager.GetString("NavigationToolbarCommandToolTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Query.
+        /// </summary>
+        internal static string QueryToolbarCommandLabel {
+            get {
+                return ResourceManager.GetString("QueryToolbarCommandLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Shows or hides the query bar..
+        /// </summary>
+        internal static string QueryToolbarCommandToolTip {
+            get {
+                return ResourceManager.GetString("QueryToolbarCommandToolTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit.
+        /// </summary>
+        internal static string EditToolbarCommandLabel {
+            get {
+                return ResourceManager.GetString("EditToolbarCommandLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Makes the table editable or read-only..
+        /// </summary>
+        internal static string EditToolbarCommandToolTip {
+            get {
+                return ResourceManager.GetString("EditToolbarCommandToolTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete.
+        /// </summary>
+        internal static string DeleteRecordsToolbarCommandLabel {
+            get {
+                return ResourceManager.GetString("DeleteRecordsToolbarCommandLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Deletes the qualified records from the table..
+        /// </summary>
+        internal static string DeleteRecordsToolbarCommandToolTip {
+            get {
+                return ResourceManager.GetString("DeleteRecordsToolbarCommandToolTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Geometry.
+        /// </summary>
+        internal static string DefineGeometryColumnToolbarCommandLabel {
+            get {
+                return ResourceManager.GetString("DefineGeometryColumnToolbarCommandLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Makes the X and Y attributes the point geometry of the table..
+        /// </summary>
+        internal static string DefineGeometryColumnToolbarCommandToolTip {
+            get {
+                return ResourceManager.GetString("DefineGeometryColumnToolbarCommandToolTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The table has no pair of X and Y attributes (numbers named X/Y, Lon/Lat, Longitude/Latitude or Rechtswert/Hochwert)..
+        /// </summary>
+        internal static string NoCoordinateAttributesMessage {
+            get {
+                return ResourceManager.GetString("NoCoordinateAttributesMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Coordinate system.
+        /// </summary>
+        internal static string CoordCommandLabel {
+            get {
+                return ResourceManager.GetString("CoordCommandLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Chooses the coordinate system of the geometry..
+        /// </summary>
+        internal static string CoordCommandToolTip {
+            get {
+                return ResourceManager.GetString("CoordCommandToolTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add to map.
+        /// </summary>
+        internal static string CreateMapMemberCommandLabel {
+            get {
+                return ResourceManager.GetString("CreateMapMemberCommandLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Exports the table into the workspace geodatabase and adds it to the map as a layer or table..
+        /// </summary>
+        internal static string CreateMapMemberCommandToolTip {
+            get {
+                return ResourceManager.GetString("CreateMapMemberCommandToolTip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Exporting the table....
+        /// </summary>
+        internal static string ExportProgressMessage {
+            get {
+                return ResourceManager.GetString("ExportProgressMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel export.
+        /// </summary>
+        internal static string ExportCancelCaption {
+            get {
+                return ResourceManager.GetString("ExportCancelCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save.
+        /// </summary>
+        internal static string SaveFileToolbarCommandLabel {
+            get {
+                return ResourceManager.GetString("SaveFileToolbarCommandLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Saves the table to a delimited text file..
+        /// </summary>
+        internal static string SaveFileToolbarCommandToolTip {
+            get {
+                return ResourceManager.GetString("SaveFileToolbarCommandToolTip", resourceCulture);
             }
         }
     }

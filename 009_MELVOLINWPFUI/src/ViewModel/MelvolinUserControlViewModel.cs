@@ -5,9 +5,11 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Windows.Input;
 using AxTable;
 using MELVOLIN.Contracts;
+using MELVOLIN.Pro.Workflow;
 using MELVOLIN.WPF.UI.Command;
 using MELVOLIN.WPF.UI.Model;
 
@@ -16,22 +18,48 @@ namespace MELVOLIN.WPF.UI.ViewModel;
 /// <summary>
 /// The view model of one table tab: it wraps the table control, keeps the record cache while the
 /// table is connected to a dataset, and holds back qualifications asked for during a transaction
-/// until the transaction ends.
+/// until the transaction ends. As an IMelvolinTable it is exported to a geodatabase.
 /// </summary>
-public class MelvolinUserControlViewModel : INotifyPropertyChanged
+public class MelvolinUserControlViewModel : INotifyPropertyChanged, IMelvolinTable
 {
+    /// <summary>
+    /// The names that the geodatabase gives its own object-id and shape fields.
+    /// </summary>
+    private static readonly string[] ReservedFieldNames = { "OBJECTID", "SHAPE" };
+
+    private readonly AxTable.ITable _table;
     private string _sourceName;
     private bool _isConnected;
     private IDataset _connectedDataset;
     private SimpleRecordCache _recordCache;
     private TransactionChanges _transactionChanges;
 
-    public MelvolinUserControlViewModel()
+    public MelvolinUserControlViewModel() : this(new AxTableControl())
     {
-        AxCtrl = new AxTableControl();
+    }
+
+    private MelvolinUserControlViewModel(AxTableControl axCtrl) : this(axCtrl.Table)
+    {
+        AxCtrl = axCtrl;
+    }
+
+    /// <summary>
+    /// Wraps the table alone, without the control that shows it.
+    /// </summary>
+    internal MelvolinUserControlViewModel(AxTable.ITable table)
+    {
+        _table = table;
         Table.QualificationChanged += TableQualificationChanged;
         AnalysisToolbarCommand = new AnalysisToolbarCommand(this);
+        NavigationToolbarCommand = new NavigationToolbarCommand(this);
+        QueryToolbarCommand = new QueryToolbarCommand(this);
+        EditToolbarCommand = new EditToolbarCommand(this);
+        DeleteRecordsToolbarCommand = new DeleteRecordsToolbarCommand(this);
+        DefineGeometryColumnToolbarCommand = new DefineGeometryColumnToolbarCommand(this);
+        CoordCommand = new CoordCommand(this);
+        CreateMapMemberCommand = new CreateMapMemberCommand(this);
         AppendFileToolbarCommand = new AppendFileToolbarCommand(this);
+        SaveFileToolbarCommand = new SaveFileToolbarCommand(this);
         CalculateQualityToolbarCommand = new CalculateQualityToolbarCommand(this);
         ConnectionStatusToolbarCommand = new ConnectionStatusToolbarCommand(this);
     }
@@ -50,11 +78,29 @@ public class MelvolinUserControlViewModel : INotifyPropertyChanged
 
     public event EventHandler<QualityScoreEventArgs> QualityScoreCalculated;
 
+    public event EventHandler<TableExportedEventArgs> TableExported;
+
     public AxTableControl AxCtrl { get; }
 
-    private AxTable.ITable Table => AxCtrl.Table;
+    private AxTable.ITable Table => _table;
 
     public ICommand AnalysisToolbarCommand { get; }
+
+    public ICommand NavigationToolbarCommand { get; }
+
+    public ICommand QueryToolbarCommand { get; }
+
+    public ICommand EditToolbarCommand { get; }
+
+    public ICommand DeleteRecordsToolbarCommand { get; }
+
+    public ICommand DefineGeometryColumnToolbarCommand { get; }
+
+    public ICommand CoordCommand { get; }
+
+    public ICommand CreateMapMemberCommand { get; }
+
+    public ICommand SaveFileToolbarCommand { get; }
 
     public ICommand AppendFileToolbarCommand { get; }
 
@@ -74,12 +120,48 @@ public class MelvolinUserControlViewModel : INotifyPropertyChanged
 
     public IGeometryDefinition GeometryDefinition { get; set; }
 
+    /// <summary>
+    /// The fields of the leaf attributes, named validly and uniquely, and a shape field when the
+    /// geometry is a point.
+    /// </summary>
+    public IList<IFieldDefinition> Fields => CreateFields(out _);
+
     public bool ShowAnalysisBar
     {
         get => AxCtrl.ShowAnalysisBar;
         set
         {
             AxCtrl.ShowAnalysisBar = value;
+            OnPropertyChanged();
+        }
+    }
+
+    public bool ShowNavigationBar
+    {
+        get => AxCtrl.ShowNavigationBar;
+        set
+        {
+            AxCtrl.ShowNavigationBar = value;
+            OnPropertyChanged();
+        }
+    }
+
+    public bool ShowQueryBar
+    {
+        get => AxCtrl.ShowQueryBar;
+        set
+        {
+            AxCtrl.ShowQueryBar = value;
+            OnPropertyChanged();
+        }
+    }
+
+    public bool IsEditable
+    {
+        get => !AxCtrl.ReadOnly;
+        set
+        {
+            AxCtrl.ReadOnly = !value;
             OnPropertyChanged();
         }
     }
@@ -279,6 +361,92 @@ public class MelvolinUserControlViewModel : INotifyPropertyChanged
         return Table.CreateRecord();
     }
 
+    public void DeleteQualifiedRecords()
+    {
+        foreach (var record in Enumerate(Table.GetQualifiedRecords()))
+        {
+            Table.DeleteRecord(record);
+        }
+    }
+
+    /// <summary>
+    /// The X and Y attributes make the geometry a point, in the spatial reference already chosen
+    /// or else WGS 84; false when the table has no such pair.
+    /// </summary>
+    public bool DefineGeometryColumns()
+    {
+        if (2 != GetSortedShapeAttributes().Count)
+        {
+            return false;
+        }
+
+        GeometryDefinition = new SimpleGeometryDefinition
+        {
+            GeometryType = GeometryType.Point,
+            SpatialReference = GeometryDefinition?.SpatialReference ?? new SimpleSpatialReference { Wkid = 4326 }
+        };
+        return true;
+    }
+
+    public void SetSpatialReference(int wkid)
+    {
+        GeometryDefinition = new SimpleGeometryDefinition
+        {
+            GeometryType = GeometryDefinition?.GeometryType ?? GeometryType.None,
+            SpatialReference = new SimpleSpatialReference { Wkid = wkid }
+        };
+    }
+
+    /// <summary>
+    /// Writes the table as the import options read it: names on the attribute line, a record per
+    /// line, cells quoted where they hold the delimiter or the quote.
+    /// </summary>
+    public void SaveFile(string fileName)
+    {
+        var options = ImportDefinitionEnvironment.DefaultImportFileDefinition;
+        var attributes = GetLeafAttributes();
+        var lines = new List<string>();
+        if (options.ImportHasAttributeNames)
+        {
+            lines.Add(ToLine(attributes.Select(a => a.Name), options));
+        }
+
+        foreach (var record in Enumerate(Table.GetAllRecords()))
+        {
+            lines.Add(ToLine(attributes.Select(a => Convert.ToString(record.get_Value(a), CultureInfo.InvariantCulture)), options));
+        }
+
+        File.WriteAllLines(fileName, lines, CodePagesEncodingProvider.Instance.GetEncoding((int)options.ImportCodePage));
+    }
+
+    /// <summary>
+    /// Writes every record into a new table or point feature class of the geodatabase; the
+    /// result is to be registered when this table is not connected yet.
+    /// </summary>
+    public MelvolinTableExportResult Export(string geodatabasePath, IProgressable progressable)
+    {
+        CreateFields(out var fieldMap);
+        var shapeAttributes = GetSortedShapeAttributes();
+        var records = new SimpleRecord(Table.GetAllRecords())
+        {
+            FieldMap = fieldMap,
+            XAttribute = 2 == shapeAttributes.Count ? shapeAttributes[0] : null,
+            YAttribute = 2 == shapeAttributes.Count ? shapeAttributes[1] : null
+        };
+        var result = new MelvolinTableExporter().ExportToGeodatabase(this, ReadAll(records), geodatabasePath, progressable);
+        if (null != result)
+        {
+            result.ShouldBeRegistered = !IsConnected;
+        }
+
+        return result;
+    }
+
+    public void OnTableExported(MelvolinTableExportResult result)
+    {
+        TableExported?.Invoke(this, new TableExportedEventArgs(result));
+    }
+
     public void DeleteRecords(ICollection<long> objectIds)
     {
         foreach (var record in FindRecords(objectIds, IdentifierAttribute).Values)
@@ -416,6 +584,68 @@ public class MelvolinUserControlViewModel : INotifyPropertyChanged
         }
 
         scans.ForEach(scan => scan.UpdateAttributeFormat());
+    }
+
+    private IList<IFieldDefinition> CreateFields(out IDictionary<string, IAttribute> fieldMap)
+    {
+        var names = new SimpleFieldMap();
+        var usedNames = new HashSet<string>(ReservedFieldNames, StringComparer.OrdinalIgnoreCase);
+        var fields = new List<IFieldDefinition>();
+        var attributes = GetLeafAttributes();
+        for (var i = 0; i < attributes.Count; i++)
+        {
+            var attribute = attributes[i];
+            var name = AttributeToken.IsMatch(attribute.Name) ? MelvolinWorkspace.ValidateName(attribute.Name, "f_") : $"f_{i + 1}";
+            var validatedName = name;
+            for (var counter = 2; !usedNames.Add(validatedName); counter++)
+            {
+                validatedName = $"{name}_{counter}";
+            }
+
+            names.Add(validatedName, attribute);
+            fields.Add(new SimpleFieldDefinition
+            {
+                FieldName = validatedName,
+                OriginalName = attribute.Name,
+                FieldType = attribute.DataType switch
+                {
+                    "DOUBLE" => FieldType.Double,
+                    "INTEGER" => FieldType.Integer,
+                    _ => FieldType.Text
+                },
+                FieldIndex = i,
+                FieldFormat = attribute.Format
+            });
+        }
+
+        fieldMap = fields.ToDictionary(field => field.FieldName, field => names.GetAttribute(field.FieldName));
+        if (GeometryType.Point == GeometryDefinition?.GeometryType)
+        {
+            fields.Add(new SimpleFieldDefinition
+            {
+                FieldName = "SHAPE", OriginalName = "SHAPE", FieldType = FieldType.Geometry, FieldIndex = -1,
+                IsShapeField = true
+            });
+        }
+
+        return fields;
+    }
+
+    private static IEnumerable<IMelvolinRecord> ReadAll(SimpleRecord records)
+    {
+        while (records.MoveNext())
+        {
+            yield return records;
+        }
+    }
+
+    private static string ToLine(IEnumerable<string> cells, SimpleImportFileDefinition options)
+    {
+        var quote = options.ImportQuote ?? string.Empty;
+        return string.Join(options.ImportDelimiter, cells.Select(cell =>
+            0 < quote.Length && (cell.Contains(options.ImportDelimiter) || cell.Contains(quote))
+                ? quote + cell.Replace(quote, quote + quote) + quote
+                : cell));
     }
 
     private SimpleRecordCache CreateRecordCache()

@@ -80,11 +80,11 @@ public class ExporterTests : IDisposable
             new Record(new() { ["Name"] = 5 }));
         var second = await Export(source, new Record(new() { ["Name"] = "Elm" }));
 
-        Assert.Equal(Path.Combine(_gdb, "t_024_B_ume"), first.ConnectionPath);
-        Assert.Equal(Path.Combine(_gdb, "t_024_B_ume_2"), second.ConnectionPath);
+        Assert.Equal(Path.Combine(_gdb, "t_2024_B_ume"), first.ConnectionPath);
+        Assert.Equal(Path.Combine(_gdb, "t_2024_B_ume_2"), second.ConnectionPath);
         Assert.False(first.IsLayer);
 
-        var rows = ReadBack("t_024_B_ume", out var definition);
+        var rows = ReadBack("t_2024_B_ume", out var definition);
         Assert.Equal(new[] { "OBJECTID", "Name", "Count", "Seen" }, definition.GetFields().Select(f => f.Name));
         Assert.Equal(MelvolinWorkspace.TextFieldLength, definition.GetFields()[1].Length);
         Assert.Equal(new long[] { 1, 2, 3 }, rows.Select(r => r.GetObjectID()));
@@ -92,10 +92,10 @@ public class ExporterTests : IDisposable
         // A date in a text field follows the field's format; any other value becomes null.
         Assert.Equal("07.03.2024", rows[1]["Name"]);
         Assert.Null(rows[2]["Name"]);
-        Assert.Equal("Elm", Assert.Single(ReadBack("t_024_B_ume_2", out _))["Name"]);
+        Assert.Equal("Elm", Assert.Single(ReadBack("t_2024_B_ume_2", out _))["Name"]);
         using var workspace = new MelvolinWorkspace(_gdb);
         Assert.True(workspace.ValidateFieldName("1st count", out var fieldName));
-        Assert.Equal("f_st_count", fieldName);
+        Assert.Equal("f_1st_count", fieldName);
     }
 
     [Fact]
