@@ -13,22 +13,10 @@ namespace MELVOLIN.Pro.Module.Model
         {
         }
 
-        /// <summary>
-        /// The created object ids leave the record caches.
-        /// </summary>
         public override void UndoCache()
         {
-            foreach (var changes in CacheChanges)
-            {
-                while (0 < changes.CreatedObjectIds.Count && ObjectIds.Contains(changes.CreatedObjectIds.Peek()))
-                {
-                    var objectId = changes.CreatedObjectIds.Pop();
-                    if (changes.RecordCache.ContainsObjectId(objectId))
-                    {
-                        changes.RecordCache.Remove(objectId);
-                    }
-                }
-            }
+            // The undo's replay deletes the created features, and DeleteFeatures finds their
+            // records and takes them out of the record caches then.
         }
     }
 }

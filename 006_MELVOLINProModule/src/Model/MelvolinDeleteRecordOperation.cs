@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
 using ArcGIS.Desktop.Mapping;
+using MELVOLIN.WPF.UI.Model;
 
 namespace MELVOLIN.Pro.Module.Model
 {
@@ -8,9 +10,21 @@ namespace MELVOLIN.Pro.Module.Model
     /// </summary>
     internal class MelvolinDeleteRecordOperation : MelvolinRecordOperation
     {
+        /// <summary>
+        /// The deleted object ids of each record cache with their former ids, newest first.
+        /// </summary>
+        private readonly Dictionary<IRecordCache, List<KeyValuePair<long, long>>> _deleted =
+            new Dictionary<IRecordCache, List<KeyValuePair<long, long>>>();
+
         internal MelvolinDeleteRecordOperation(Dictionary<MapMember, List<long>> deletes,
             IList<RecordCacheChanges> cacheChanges) : base(deletes, cacheChanges)
         {
+            // Later replays stack their changes on this edit's, so they are taken now.
+            foreach (var changes in CacheChanges)
+            {
+                _deleted[changes.RecordCache] = changes.DeletedObjectIds
+                    .TakeWhile(deleted => ObjectIds.Contains(deleted.Key)).ToList();
+            }
         }
 
         /// <summary>
@@ -19,14 +33,13 @@ namespace MELVOLIN.Pro.Module.Model
         /// </summary>
         public override void UndoCache()
         {
-            foreach (var changes in CacheChanges)
+            foreach (var kvp in _deleted)
             {
-                while (0 < changes.DeletedObjectIds.Count && ObjectIds.Contains(changes.DeletedObjectIds.Peek().Key))
+                foreach (var deleted in kvp.Value)
                 {
-                    var deleted = changes.DeletedObjectIds.Pop();
-                    if (!changes.RecordCache.ContainsObjectId(deleted.Key))
+                    if (!kvp.Key.ContainsObjectId(deleted.Key))
                     {
-                        changes.RecordCache.Add(deleted.Key, deleted.Value);
+                        kvp.Key.Add(deleted.Key, deleted.Value);
                     }
                 }
             }

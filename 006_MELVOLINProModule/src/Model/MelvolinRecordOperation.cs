@@ -24,7 +24,8 @@ namespace MELVOLIN.Pro.Module.Model
         protected HashSet<long> ObjectIds { get; }
 
         /// <summary>
-        /// The changes of the record caches during the edit session; this edit's are on top.
+        /// The changes of the record caches during the edit session; this edit's are on top while
+        /// it is being recorded.
         /// </summary>
         protected IList<RecordCacheChanges> CacheChanges { get; }
 

@@ -1179,8 +1179,8 @@ namespace MELVOLIN.Pro.Module.Model
                 var fieldDescriptions = dataset.FieldDescriptions;
                 var fieldCount = fieldDescriptions.Count;
                 // Without an object id field there is no stable row key, so a generated "UID"
-                // column with field index -1 is added and its values are filled in from the batch
-                // position.
+                // column with field index -1 is added and its values number the rows read from 1
+                // on.
                 if (string.IsNullOrEmpty(objectIdField))
                 {
                     var melvolinFieldDefinition = new MelvolinFieldDefinition(-1, "UID", true);
@@ -1335,9 +1335,9 @@ namespace MELVOLIN.Pro.Module.Model
                             if (calculatedField.CalculatedField)
                             {
                                 // A calculated field (the generated UID column) gets a running
-                                // number within the current batch: position 0 gives 1, position 99
-                                // gives 100, and it restarts at 1 after each flushed batch.
-                                buffer.SetValue(position + 1, position, i);
+                                // number over the whole load: the first row gives 1, the 101st
+                                // row (first of the second batch) gives 101.
+                                buffer.SetValue((long)processed + 1, position, i);
                                 continue;
                             }
 

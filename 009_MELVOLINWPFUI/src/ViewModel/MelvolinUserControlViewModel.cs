@@ -333,7 +333,16 @@ public class MelvolinUserControlViewModel : INotifyPropertyChanged
         _transactionChanges = null;
         if (changes is { HasSelectionChanges: true })
         {
-            QualifyRecords(changes.Selection);
+            // The held back qualification came from the map, so it does not go back to it.
+            SuppressEvents = true;
+            try
+            {
+                QualifyRecords(changes.Selection);
+            }
+            finally
+            {
+                SuppressEvents = false;
+            }
         }
     }
 

@@ -11,75 +11,109 @@ public class OperationStackTests
     private static readonly MapMember Layer = new StandaloneTable("Requests", null);
 
     /// <summary>
-    /// Records an edit of one cache as the table model does (CreateFeatures, DeleteFeatures) and puts
-    /// it on the stack as one composite operation.
+    /// An edit event as MelvolinModule.ExecuteOperations applies it to one cache, with the cache
+    /// work of the table model's CreateFeatures and DeleteFeatures.
     /// </summary>
-    private static void Edit(MelvolinOperationStack stack, RecordCacheChanges changes, long[] created, long[] deleted)
+    private static void Execute(MelvolinOperationStack stack, RecordCacheChanges changes, long[] created, long[] deleted)
     {
         var cache = changes.RecordCache;
-        var composite = new MelvolinCompositeDataOperation();
-        foreach (var objectId in created)
-        {
-            cache.Add(objectId, cache.GenerateId());
-            changes.CreatedObjectIds.Push(objectId);
-        }
-
-        foreach (var objectId in deleted)
-        {
-            changes.DeletedObjectIds.Push(new KeyValuePair<long, long>(objectId, cache.GetId(objectId)));
-            cache.Remove(objectId);
-        }
-
         var changed = new List<RecordCacheChanges> { changes };
-        composite.Add(new MelvolinCreateRecordOperation(new Dictionary<MapMember, List<long>> { { Layer, new List<long>(created) } }, changed));
-        composite.Add(new MelvolinModifyRecordOperation(new Dictionary<MapMember, List<long>> { { Layer, new List<long> { 1 } } }));
-        composite.Add(new MelvolinDeleteRecordOperation(new Dictionary<MapMember, List<long>> { { Layer, new List<long>(deleted) } }, changed));
+        var composite = new MelvolinCompositeDataOperation();
+        if (0 < created.Length)
+        {
+            foreach (var objectId in created)
+            {
+                if (!cache.ContainsObjectId(objectId))
+                {
+                    cache.Add(objectId, cache.GenerateId());
+                }
+
+                changes.CreatedObjectIds.Push(objectId);
+            }
+
+            composite.Add(new MelvolinCreateRecordOperation(new Dictionary<MapMember, List<long>> { { Layer, new List<long>(created) } }, changed));
+        }
+
+        if (0 < deleted.Length)
+        {
+            foreach (var objectId in deleted)
+            {
+                var id = cache.GetId(objectId);
+                cache.Remove(objectId);
+                changes.DeletedObjectIds.Push(new KeyValuePair<long, long>(objectId, id));
+            }
+
+            composite.Add(new MelvolinDeleteRecordOperation(new Dictionary<MapMember, List<long>> { { Layer, new List<long>(deleted) } }, changed));
+        }
+
         stack.Add(composite);
     }
 
-    private static SimpleRecordCache NewCache()
+    /// <summary>
+    /// The module's undo: the newest edit rolls back the cache, then the host's undo is replayed.
+    /// </summary>
+    private static void Undo(MelvolinOperationStack stack, RecordCacheChanges changes, long[] created, long[] deleted)
+    {
+        stack.GetLast()?.UndoCache();
+        Execute(stack, changes, created, deleted);
+    }
+
+    private static RecordCacheChanges NewSession()
     {
         var cache = new SimpleRecordCache(3);
         cache.Add(1, 1);
         cache.Add(2, 2);
         cache.Add(3, 3);
         cache.StartUpdate();
-        return cache;
+        return new RecordCacheChanges(cache);
     }
 
     [Fact]
-    public void UndoRollsBackTheRecordCacheNewestEditFirst()
+    public void UndoOfACreateDeletesItsRecordAndRedoBringsItBack()
     {
-        var cache = NewCache();
-        var changes = new RecordCacheChanges(cache);
+        var changes = NewSession();
+        var cache = changes.RecordCache;
         var stack = new MelvolinOperationStack();
-        Edit(stack, changes, new long[] { 10, 11 }, new long[] { 2 });
-        Edit(stack, changes, new long[] { 12 }, new long[] { 10, 3 });
+        Execute(stack, changes, new long[0], new long[] { 2 });
+        Execute(stack, changes, new long[] { 10 }, new long[0]);
 
-        stack.GetLast().UndoCache();
-        Assert.True(cache.ContainsObjectId(10) && cache.ContainsObjectId(3) && !cache.ContainsObjectId(12));
-        Assert.Equal((4L, 3L), (cache.GetId(10), cache.GetId(3)));
-        Assert.False(cache.ContainsObjectId(2));
-
-        stack.GetLast().UndoCache();
-        Assert.False(cache.ContainsObjectId(10) || cache.ContainsObjectId(11));
+        Undo(stack, changes, new long[0], new long[] { 10 });
+        Assert.False(cache.ContainsObjectId(10));
+        Undo(stack, changes, new long[] { 2 }, new long[0]);
         Assert.Equal(2, cache.GetId(2));
-        Assert.Empty(changes.CreatedObjectIds);
-        Assert.Empty(changes.DeletedObjectIds);
-        Assert.Null(stack.GetLast());
+
+        Execute(stack, changes, new long[0], new long[] { 2 });
+        Execute(stack, changes, new long[] { 10 }, new long[0]);
+        Assert.True(cache.ContainsObjectId(10) && !cache.ContainsObjectId(2));
+    }
+
+    [Fact]
+    public void UndosReachOlderEditsAndRedosRepeatThem()
+    {
+        var changes = NewSession();
+        var cache = changes.RecordCache;
+        var stack = new MelvolinOperationStack();
+        Execute(stack, changes, new long[0], new long[] { 1 });
+        Execute(stack, changes, new long[0], new long[] { 3 });
+
+        Undo(stack, changes, new long[] { 3 }, new long[0]);
+        Undo(stack, changes, new long[] { 1 }, new long[0]);
+        Assert.Equal((1L, 3L), (cache.GetId(1), cache.GetId(3)));
+
+        Execute(stack, changes, new long[0], new long[] { 1 });
+        Execute(stack, changes, new long[0], new long[] { 3 });
+        Assert.False(cache.ContainsObjectId(1) || cache.ContainsObjectId(3));
     }
 
     [Fact]
     public void SaveAndDiscardLeaveNothingToUndo()
     {
-        var changes = new RecordCacheChanges(NewCache());
-        var stack = new MelvolinOperationStack();
-        Edit(stack, changes, new long[] { 10 }, new long[0]);
-        stack.Save();
-        Assert.Null(stack.GetLast());
-
-        Edit(stack, changes, new long[] { 11 }, new long[] { 1 });
-        stack.Discard();
-        Assert.Null(stack.GetLast());
+        foreach (var end in new System.Action<MelvolinOperationStack>[] { s => s.Save(), s => s.Discard() })
+        {
+            var stack = new MelvolinOperationStack();
+            Execute(stack, NewSession(), new long[] { 10 }, new long[] { 1 });
+            end(stack);
+            Assert.Null(stack.GetLast());
+        }
     }
 }
