@@ -501,7 +501,16 @@ public class MelvolinUserControlViewModel : INotifyPropertyChanged, IMelvolinTab
         _transactionChanges = null;
         if (changes is { HasSelectionChanges: true })
         {
-            QualifyRecords(changes.Selection);
+            // The held back qualification came from the map, so it does not go back to it.
+            SuppressEvents = true;
+            try
+            {
+                QualifyRecords(changes.Selection);
+            }
+            finally
+            {
+                SuppressEvents = false;
+            }
         }
     }
 
