@@ -116,4 +116,19 @@ public class OperationStackTests
             Assert.Null(stack.GetLast());
         }
     }
+
+    [Fact]
+    public void AMapSelectionHeldBackByATransactionDoesNotGoBackToTheMap()
+    {
+        var tab = TableView.ToolbarTests.CreateTab(new[] { "ID" }, new[] { "####" }, new object[] { 1L }, new object[] { 2L });
+        tab.QualifyRecords(new long[] { 2 });
+        var raised = 0;
+        tab.QualifiedRecordsChanged += (_, _) => raised++;
+
+        tab.StartTransaction();
+        tab.QualifyRecords(new long[] { 1, 2 });
+        tab.EndTransaction();
+
+        Assert.Equal((0, 2), (raised, tab.QualifiedRecordCount));
+    }
 }
