@@ -1,12 +1,14 @@
 namespace MELVOLIN.Pro.Module.Command
 {
+    using MELVOLIN.Pro.Module.Model;
     using MELVOLIN.Pro.Module.ViewModel;
     using System;
     using System.Windows.Forms;
     using System.Windows.Input;
 
     /// <summary>
-    /// Closes the import dialog with OK.
+    /// Closes the import dialog with OK. The import result becomes the whole file read as the
+    /// preview was read, or null when the preview refused or could not read the file.
     /// </summary>
     internal class ApproveImportFileViewCommand : ICommand
     {
@@ -26,6 +28,9 @@ namespace MELVOLIN.Pro.Module.Command
         {
             // The result is set before CloseAction runs so the caller sees it; with no close
             // action only the result changes.
+            _viewModel.ImportResult = _viewModel.ImportFileCommand.CanExecute(null) && null != _viewModel.ImportResult
+                ? new MelvolinFileImporter().ImportFile(_viewModel.FileName, _viewModel.SelectedImportDefinition, 1, ulong.MaxValue)
+                : null;
             _viewModel.DialogResult = DialogResult.OK;
             _viewModel.CloseAction?.Invoke();
         }

@@ -52,6 +52,13 @@ namespace MELVOLIN.Pro.Module.Command
             var importer = new MelvolinFileImporter();
             var importDefinition = _viewModel.SelectedImportDefinition;
             var result = importer.ImportFile(_viewModel.FileName, importDefinition, recordNumber, maxRecordCount);
+            // A file that the importer can't read is refused: it gives no preview.
+            if (null == result)
+            {
+                _viewModel.ImportResult = null;
+                _viewModel.TableView = null;
+                return;
+            }
 
             // Read-only definitions keep their fields; editable ones take the fields found by this
             // import.

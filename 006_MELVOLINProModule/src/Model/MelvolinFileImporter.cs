@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using Microsoft.VisualBasic.FileIO;
@@ -20,9 +21,23 @@ namespace MELVOLIN.Pro.Module.Model
         /// first record after the header line is 1). An editable definition gets fields named by the
         /// header (else Field1, Field2, ...) and typed by the values read: Integer or Double when
         /// every value is one, else String; a field already defined under that name is kept with
-        /// its tag. A read-only definition's fields read the columns at their indices.
+        /// its tag. A read-only definition's fields read the columns at their indices. A file that
+        /// can't be read (not opened, an unclosed quote, a field name twice) gives null.
         /// </summary>
         internal MelvolinFileImportResult ImportFile(string fileName, MelvolinImportDefinition importDefinition,
+            ulong startRecordNumber, ulong maxRecordCount)
+        {
+            try
+            {
+                return Import(fileName, importDefinition, startRecordNumber, maxRecordCount);
+            }
+            catch (Exception ex) when (ex is IOException || ex is MalformedLineException || ex is DataException)
+            {
+                return null;
+            }
+        }
+
+        private MelvolinFileImportResult Import(string fileName, MelvolinImportDefinition importDefinition,
             ulong startRecordNumber, ulong maxRecordCount)
         {
             string[] header = null;

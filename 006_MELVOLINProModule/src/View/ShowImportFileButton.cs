@@ -39,7 +39,7 @@ namespace MELVOLIN.Pro.Module.View
                 var rows = result.Table.Rows.Cast<System.Data.DataRow>()
                     .Select(row => row.ItemArray.Select(value => value is DBNull ? null : value).ToArray()).ToList();
                 MelvolinModule.Current.TableViewsViewModel.AddTable(viewModel.TableName, result.FieldDefinitions, rows,
-                    viewModel.SelectedImportDefinition.GeometryDefinition);
+                    viewModel.SelectedImportDefinition.GeometryDefinition, viewModel.SelectedImportDefinition.CoordinateExtractor);
             }
         }
     }

@@ -73,12 +73,16 @@ namespace MELVOLIN.Pro.Module.ViewModel
         }
 
         /// <summary>
-        /// Opens the rows (a value per field) as a new tab and shows it.
+        /// Opens the rows (a value per field) as a new tab and shows it; the coordinate extractor,
+        /// if any, reads each record's point from its values.
         /// </summary>
         internal void AddTable(string name, IEnumerable<IFieldDefinition> fieldDefinitions, IList<object[]> rows,
-            IGeometryDefinition geometryDefinition)
+            IGeometryDefinition geometryDefinition, ICoordinateExtractor coordinateExtractor = null)
         {
-            var viewModel = new MelvolinUserControlViewModel { SourceName = name, GeometryDefinition = geometryDefinition };
+            var viewModel = new MelvolinUserControlViewModel
+            {
+                SourceName = name, GeometryDefinition = geometryDefinition, CoordinateExtractor = coordinateExtractor
+            };
             var tabItem = new MelvolinTabItem { Header = name, MelvolinView = new MelvolinUserControl(viewModel) };
             var fieldCount = 0;
             foreach (var fieldDefinition in fieldDefinitions)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using AxTable;
 using MELVOLIN.Contracts;
 
@@ -62,6 +63,11 @@ internal class SimpleRecord : ISimpleRecordIterator, IMelvolinRecord
     internal IAttribute? XAttribute { get; set; }
     internal IAttribute? YAttribute { get; set; }
 
+    /// <summary>
+    /// When set, the point comes from the record's values by attribute name, not from X and Y.
+    /// </summary>
+    internal ICoordinateExtractor? CoordinateExtractor { get; set; }
+
     public bool MoveNext()
     {
         // _recordIndex starts at 0, so this check allows Count reads before it returns false.
@@ -95,6 +101,14 @@ internal class SimpleRecord : ISimpleRecordIterator, IMelvolinRecord
 
         x = double.NaN;
         y = double.NaN;
+        if (CoordinateExtractor is not null)
+        {
+            var values = FieldMap.Values.ToDictionary(attribute => attribute.Name, attribute => _record.get_Value(attribute));
+            x = CoordinateExtractor.GetX(values) ?? double.NaN;
+            y = CoordinateExtractor.GetY(values) ?? double.NaN;
+            return;
+        }
+
         // Both coordinate attributes must be set; otherwise the point stays NaN, NaN.
         if(XAttribute is null || YAttribute is null)
         {

@@ -121,6 +121,11 @@ public class MelvolinUserControlViewModel : INotifyPropertyChanged, IMelvolinTab
     public IGeometryDefinition GeometryDefinition { get; set; }
 
     /// <summary>
+    /// Reads the point of a record from the columns chosen at the import, whatever their names.
+    /// </summary>
+    public ICoordinateExtractor CoordinateExtractor { get; set; }
+
+    /// <summary>
     /// The fields of the leaf attributes, named validly and uniquely, and a shape field when the
     /// geometry is a point.
     /// </summary>
@@ -430,6 +435,7 @@ public class MelvolinUserControlViewModel : INotifyPropertyChanged, IMelvolinTab
         var records = new SimpleRecord(Table.GetAllRecords())
         {
             FieldMap = fieldMap,
+            CoordinateExtractor = CoordinateExtractor,
             XAttribute = 2 == shapeAttributes.Count ? shapeAttributes[0] : null,
             YAttribute = 2 == shapeAttributes.Count ? shapeAttributes[1] : null
         };

@@ -1,8 +1,17 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using Geodatabase = ArcGIS.Core.Data.Geodatabase;
+using FileGeodatabaseConnectionPath = ArcGIS.Core.Data.FileGeodatabaseConnectionPath;
+using Table = ArcGIS.Core.Data.Table;
+using MapPoint = ArcGIS.Core.Geometry.MapPoint;
+using ArcGIS.Desktop.Framework.Threading.Tasks;
 using MELVOLIN.Contracts;
 using MELVOLIN.Pro.Module.Model;
+using MELVOLIN.Pro.Workflow;
+using MELVOLIN.WPF.UI.ViewModel;
 using Xunit;
 
 namespace MELVOLIN.Tests.Module;
@@ -63,4 +72,41 @@ public class FileImporterTests : IDisposable
         Assert.Equal("Y", kept.Table.Columns.Cast<System.Data.DataColumn>().Single().ColumnName);
         Assert.Equal(new object[] { 50.73, DBNull.Value }, kept.Table.Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
     }
+
+    [Fact]
+    public async Task ApprovedImportOpensTheWholeFileWithPointsFromTheChosenColumns()
+    {
+        var definition = new MelvolinImportDefinition("Semicolon", ";", true);
+        var lines = Enumerable.Range(1, 20).Select(i => $"P{i};{50 + i / 100.0};{7 + i / 100.0}");
+        var result = Import("Name;Breite;Länge\n" + string.Join("\n", lines), definition, 1, ulong.MaxValue);
+        Assert.Equal(20, result.Table.Rows.Count);
+
+        // The tab as TableViewsViewModel.AddTable makes it, exported as CreateMapMemberCommand does.
+        var tab = new MelvolinUserControlViewModel(new AxTable.Table())
+        {
+            SourceName = "points", CoordinateExtractor = new MelvolinCoordinateExtractor("Länge", "Breite"),
+            GeometryDefinition = new MelvolinGeometryDefinition { GeometryType = GeometryType.Point, SpatialReference = new MelvolinSpatialReference { Wkid = 4326 } }
+        };
+        foreach (var field in result.FieldDefinitions)
+            tab.Attributes.AddAttribute(field.FieldName, MelvolinTableModel.GetAttributeFormat(field.FieldType));
+        Array records = new object[20, 3];
+        for (var i = 0; i < 20; i++)
+            for (var j = 0; j < 3; j++) records.SetValue(result.Table.Rows[i][j], i, j);
+        tab.AppendRecords(ref records);
+        var gdb = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid():N}.gdb");
+        await QueuedTask.Run(() => tab.Export(gdb, new SimpleProgress()));
+
+        using var geodatabase = new Geodatabase(new FileGeodatabaseConnectionPath(new Uri(gdb)));
+        using var cursor = geodatabase.OpenDataset<Table>("points").Search(null);
+        var points = new List<MapPoint>();
+        while (cursor.MoveNext()) points.Add((MapPoint)cursor.Current["SHAPE"]);
+        Directory.Delete(gdb, true);
+        Assert.Equal(Enumerable.Range(1, 20).Select(i => (7 + i / 100.0, 50 + i / 100.0)), points.Select(p => (p.X, p.Y)));
+    }
+
+    [Theory]
+    [InlineData("Name,Note\nBonn,\"open\n")]
+    [InlineData("Name,Name\nBonn,Köln\n")]
+    public void AFileThatCantBeReadGivesNoResult(string text) =>
+        Assert.Null(Import(text, new MelvolinImportDefinition("Comma", ",", true), 1, 12));
 }
