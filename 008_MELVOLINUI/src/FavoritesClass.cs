@@ -104,19 +104,15 @@ namespace MELVOLIN.UI
 
     public static void SaveFavorites(ObservableCollection<ICoordSystem> collection)
     {
-      // An empty collection writes nothing, so the previously saved file stays as it is.
-      if (collection.Count > 0)
+      // Parent links point back to the category that holds these items, which would make a cycle
+      // for the serializer. They are cleared on the caller's objects.
+      for (int i = 0; i < collection.Count; i++)
       {
-        // Parent links point back to the category that holds these items, which would make a cycle
-        // for the serializer. They are cleared on the caller's objects.
-        for (int i = 0; i < collection.Count; i++)
-        {
-          collection[i].ParentCoordSystem = null;
-        }
-        // Written as objects, so each favourite keeps its own properties (WKID, WKT, ...).
-        var content = JsonSerializer.Serialize(collection, typeof(System.Collections.Generic.IEnumerable<object>));
-        File.WriteAllText(FavoritesFile, content);
-      }    
+        collection[i].ParentCoordSystem = null;
+      }
+      // Written as objects, so each favourite keeps its own properties (WKID, WKT, ...).
+      var content = JsonSerializer.Serialize(collection, typeof(System.Collections.Generic.IEnumerable<object>));
+      File.WriteAllText(FavoritesFile, content);
     }
   }
 }

@@ -84,7 +84,7 @@ namespace MELVOLIN.UI.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Date.
+        ///   Looks up a localized string similar to Datum.
         /// </summary>
         internal static string Date {
             get {

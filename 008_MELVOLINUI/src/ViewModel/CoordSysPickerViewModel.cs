@@ -257,8 +257,8 @@ namespace MELVOLIN.UI.ViewModel
           {
             foreach (var child in (s as CoordSystemRegion).CoordSystems)
             {
-              s.IsExpanded = false;
-              s.IsVisible = false;
+              child.IsExpanded = false;
+              child.IsVisible = false;
             }
           }
         }
@@ -290,14 +290,14 @@ namespace MELVOLIN.UI.ViewModel
             if (csBase is CoordSystemInfo)
             {
               var m = Proofmatch(csBase as CoordSystemInfo, Text);
-              // An exact match replaces everything collected so far, but partial matches found
-              // later are still appended.
+              // An exact match replaces everything collected so far and ends the search.
               if (m == Matches.exactmatch)
               {
                 // You found a exact match
                 FilteredCoordSystems.Clear();
                 FilteredCoordSystems.Add(csBase);
                 csBase.IsVisible = true;
+                exactmatch = true;
               }
               else if (m == Matches.partialmacht)
               {
@@ -321,6 +321,8 @@ namespace MELVOLIN.UI.ViewModel
                   FilteredCoordSystems.Clear();
                   FilteredCoordSystems.Add(child);
                   child.IsVisible = true;
+                  exactmatch = true;
+                  break;
                 }
                 else if (m == Matches.partialmacht)
                 {
@@ -389,10 +391,18 @@ namespace MELVOLIN.UI.ViewModel
       catch (System.Exception ex)
       {
         // Errors are shown to the user with the stack trace instead of propagating.
-        MessageBox.Show(ex.Message + "\r\n" + ex.StackTrace);
+        ShowError(ex);
       }
     }
     //</Filter>
+
+    //Method <ShowError>
+    private static void ShowError(System.Exception ex)
+    {
+      // Kept out of Filter, so that the search itself loads no WPF type.
+      MessageBox.Show(ex.Message + "\r\n" + ex.StackTrace);
+    }
+    //</ShowError>
 
     //Properties of CoordSysPickerViewModel
     
@@ -531,10 +541,12 @@ namespace MELVOLIN.UI.ViewModel
 
           //UNIT
           Tmp = wktInput.IndexOf(unit) + unit.Length + 1;
-          tmp2 = wktInput.Length - 3 - Tmp;
-          string UNITString = wktInput.Substring(Tmp).Substring(0, unit.Length - 3);
-          UNITString = UNITString.Replace("''", "").Replace(",", ", ");
-          info.Unit = unit;
+          tmp2 = wktInput.IndexOf("]", Tmp);
+          string UNITString = wktInput.Substring(Tmp, tmp2 - Tmp);
+          UNITString = UNITString.Replace("''", "");
+          // Only the unit name is kept, cut at its first comma.
+          UNITString = UNITString.Substring(0, UNITString.IndexOf(","));
+          info.Unit = UNITString;
         }
         _coordSystems[1].CoordSystems =
           new ObservableCollection<ICoordSystem>(coordSystem[geogrCategory].Values.ToList());

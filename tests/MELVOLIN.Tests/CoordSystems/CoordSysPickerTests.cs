@@ -44,7 +44,7 @@ public class CoordSysPickerTests
         Assert.Same(tree[1], regions[0].ParentCoordSystem);
         Assert.Same(regions.Single(r => r.Name == europe), etrs.ParentCoordSystem);
         Assert.Equal(("ETRS 1989 (ETRS89)", "ETRS 1989", 4258, geographic), (etrs.Name, etrs.Displayname, etrs.Wkid, etrs.Category));
-        Assert.Equal(("D_ETRS_1989", "GRS_1980"), (etrs.Datum, etrs.Speroid));
+        Assert.Equal(("D_ETRS_1989", "GRS_1980", "Degree"), (etrs.Datum, etrs.Speroid, etrs.Unit));
 
         var utm = tree[2].CoordSystems.Cast<CoordSystemRegion>().Single(r => r.Name == utmEurope);
         Assert.Equal(new[] { 25832, 25833 }, utm.CoordSystems.Cast<CoordSystemInfo>().Select(i => i.Wkid));
@@ -77,10 +77,27 @@ public class CoordSysPickerTests
             Assert.Same(tree[0], favorite.ParentCoordSystem);
             Assert.True(tree[0].Exists(3857));
             Assert.Same(favorite, tree.Find(3857));
+
+            // Removing the last favourite is saved as well.
+            tree[0].CoordSystems.Remove(favorite);
+            FavoritesClass.SaveFavorites(tree[0].CoordSystems);
+            Assert.Empty(Tree(Load("en-US"))[0].CoordSystems);
         }
         finally
         {
             File.Delete(file);
         }
+    }
+
+    [Fact]
+    public void AnExactNameEndsTheSearchWithThatOneSystem()
+    {
+        var vm = Load("en-US");
+        // "WGS 1984" is 4326's name and part of two projected names found after it.
+        vm.Filter("WGS 1984");
+
+        var hit = (CoordSystemInfo)Assert.Single(vm.FilteredCoordSystems);
+        Assert.Equal(4326, hit.Wkid);
+        Assert.True(hit.IsSelected);
     }
 }
