@@ -11,7 +11,12 @@ namespace MELVOLIN.Pro.Module
             var mapView = MapView.Active;
             var standaloneTable = GetSelectedStandaloneTable(mapView);
 
-            // Add is reached even when the lookup returned null.
+            // Nothing is added to the model without a selected standalone table.
+            if (standaloneTable == null)
+            {
+                return;
+            }
+
             var model = MelvolinTableModel.GetInstance();
             model.Add(standaloneTable);
         }
