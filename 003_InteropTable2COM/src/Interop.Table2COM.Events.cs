@@ -39,7 +39,7 @@ namespace Interop.Table2COM
 		/// <summary>
 		/// Disconnects every sink that was advised and releases the connection point.
 		/// </summary>
-		private void Finalize()
+		private void Cleanup()
 		{
 			if (this.m_ConnectionPoint != null)
 			{

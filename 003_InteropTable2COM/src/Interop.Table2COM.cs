@@ -66,9 +66,8 @@ namespace Interop.Table2COM
 
 		public void Dispose()
 		{
-			// Cleanup runs through the finalizer body, then SuppressFinalize stops it running a
-			// second time on collection.
-			this.Finalize();
+			// Disconnects the sinks and releases the connection point.
+			this.Cleanup();
 			GC.SuppressFinalize(this);
 		}
 	}

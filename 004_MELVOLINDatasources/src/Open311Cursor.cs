@@ -128,11 +128,10 @@ internal class Open311Cursor : IRowCursor
 
             if (_enumerator.MoveNext())
             {
-                // A request with a null or empty ServiceRequestId stops iteration at that point,
-                // even if later requests have ids.
+                // A request with a null or empty ServiceRequestId is skipped.
                 var n = !string.IsNullOrEmpty(_enumerator.Current?.ServiceRequestId);
                 if (n) _oid++;
-                return n;
+                return n || MoveNext();
             }
             else
             {
@@ -144,7 +143,7 @@ internal class Open311Cursor : IRowCursor
         {
             var n = !string.IsNullOrEmpty(_enumerator.Current?.ServiceRequestId);
             if (n) _oid++;
-            return n;
+            return n || MoveNext();
         }
         else
         {

@@ -25,10 +25,10 @@ namespace MELVOLIN.Pro.Workflow
 
         public bool MoveNext()
         {
-            // Post-increment makes the IDs run 0, 1, 2, and so on; the <= test yields rowCount + 1
-            // rows, e.g. rowCount 2 gives IDs 0, 1 and 2.
+            // Post-increment makes the IDs run 0, 1, 2, and so on; the < test yields rowCount
+            // rows, e.g. rowCount 2 gives IDs 0 and 1.
             _row.ObjectId = _rowIndex++;
-            return _row.ObjectId <= _rowCount;
+            return _row.ObjectId < _rowCount;
         }
 
         public int FindField(string fieldName)

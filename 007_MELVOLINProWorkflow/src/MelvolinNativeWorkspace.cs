@@ -342,6 +342,11 @@ namespace MELVOLIN.Pro.Workflow
 					fieldDefinitionList.Add(shapeFieldDef);
 				}
 			}
+			else
+			{
+				// An unknown spatial reference gives no feature class.
+				return null;
+			}
 
 			var nativeTable = _geodatabase.CreateTable(tableName, fieldDefinitionList.ToArray(), string.Empty);
 			var melvolinTable = new MelvolinNativeTable(nativeTable, _path, tableName, fieldDefinitionList);

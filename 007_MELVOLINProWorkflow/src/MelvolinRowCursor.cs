@@ -19,6 +19,7 @@ namespace MELVOLIN.Pro.Workflow
 
         public void Dispose()
         {
+            _row.Row?.Dispose();
             _cursor.Dispose();
         }
 
@@ -36,7 +37,9 @@ namespace MELVOLIN.Pro.Workflow
         {
             get
             {
-                // One wrapper is reused and repointed on every read of Current.
+                // One wrapper is reused and repointed on every read of Current; the row it held
+                // before is disposed.
+                _row.Row?.Dispose();
                 _row.Row = _cursor.Current;
                 return _row;
             }

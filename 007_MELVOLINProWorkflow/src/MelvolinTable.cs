@@ -64,8 +64,11 @@ namespace MELVOLIN.Pro.Workflow
         {
             get
             {
-                var workspaceConnectionString = _table.GetDatastore().GetConnectionString();
-                return workspaceConnectionString;
+                using (var datastore = _table.GetDatastore())
+                {
+                    var workspaceConnectionString = datastore.GetConnectionString();
+                    return workspaceConnectionString;
+                }
             }
         }
 

@@ -345,6 +345,8 @@ namespace MELVOLIN.Pro.Workflow
                         return string.Format($"{dateTime.Day}");
                     case "m":
                         return string.Format($"{dateTime.Month}");
+                    case "j":
+                        return string.Format($"{dateTime.Year}");
                     default:
                         // replace with value to support more than two chars
                         string validFormat = format;

@@ -342,10 +342,9 @@ namespace MELVOLIN.Pro.Workflow
         public static string ValidateName(string name, string firstChar)
         {
             // can't start with a number problem found in sharing tables. expose?        
-            var pattern = "^(?=[^a-z^A-Z])";
-            // Inside the brackets "^" is a literal character, so a caret is kept in names while
-            // other non-alphanumerics become "_".
-            var pattern2 = "[^a-z^A-Z^0-9]";
+            var pattern = "^(?=[^a-zA-Z])";
+            // Every character other than a letter or digit becomes "_".
+            var pattern2 = "[^a-zA-Z0-9]";
             var replacement = firstChar;
             var replacement2 = "_";
 
@@ -459,10 +458,14 @@ namespace MELVOLIN.Pro.Workflow
             {
                 // Compared against the map table's datastore connection string, ignoring case. Any
                 // match in the same datastore counts, without checking the table name.
-                var otherConnectionString = standaloneTable.GetTable().GetDatastore().GetConnectionString();
-                if (string.Compare(connectionString, otherConnectionString, StringComparison.OrdinalIgnoreCase) == 0)
+                using (var table = standaloneTable.GetTable())
+                using (var datastore = table.GetDatastore())
                 {
-                    return standaloneTable;
+                    var otherConnectionString = datastore.GetConnectionString();
+                    if (string.Compare(connectionString, otherConnectionString, StringComparison.OrdinalIgnoreCase) == 0)
+                    {
+                        return standaloneTable;
+                    }
                 }
             }
 

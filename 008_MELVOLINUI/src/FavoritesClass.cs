@@ -86,16 +86,18 @@ namespace MELVOLIN.UI
     static ObservableCollection<CoordSystemInfo> Read(string path)
     {
       var result = new ObservableCollection<CoordSystemInfo>();
-      if (!string.IsNullOrEmpty(path))
+      if (!string.IsNullOrEmpty(path) && Directory.Exists(path))
       {
         foreach (var file in Directory.GetFiles(path))
         {
           // The code is taken from after the last comma, with "]" removed, so "...,4326]" gives
-          // 4326. A non-numeric tail throws.
+          // 4326. A file with a non-numeric tail is skipped.
           var ti = File.ReadAllText(file).Split(",".ToCharArray());
-          var wkid = Convert.ToInt32(ti[ti.Length - 1].Replace("]", ""));
-          var item = new CoordSystemInfo() { Wkid = wkid };
-          result.Add(item);
+          if (int.TryParse(ti[ti.Length - 1].Replace("]", ""), out var wkid))
+          {
+            var item = new CoordSystemInfo() { Wkid = wkid };
+            result.Add(item);
+          }
         }
       }
 

@@ -371,7 +371,7 @@ namespace ArcGIS.Core.Data
     /// <summary>
     /// The object ids of selected rows.
     /// </summary>
-    public class Selection
+    public class Selection : IDisposable
     {
         private readonly IReadOnlyList<long> _objectIds;
 
@@ -380,11 +380,15 @@ namespace ArcGIS.Core.Data
         public int GetCount() => _objectIds.Count;
 
         public IReadOnlyList<long> GetObjectIDs() => _objectIds;
+
+        public void Dispose()
+        {
+        }
     }
 
     /// <summary>
-    /// A query. Its where clause may be empty (every row) or name object ids, the only condition
-    /// its callers write: "FIELD IN (1,2,3)".
+    /// A query. Its where clause may be empty (every row), "1 = 0" (no row) or name object ids:
+    /// "FIELD IN (1,2,3)", with at least one id.
     /// </summary>
     public class QueryFilter
     {
@@ -398,9 +402,14 @@ namespace ArcGIS.Core.Data
                 return _ => true;
             }
 
+            if ("1 = 0" == clause.Trim())
+            {
+                return _ => false;
+            }
+
             var open = clause.IndexOf(" IN (", StringComparison.OrdinalIgnoreCase);
             var index = open < 0 ? -1 : definition.FindField(clause.Substring(0, open).Trim());
-            if (index < 0 || !clause.TrimEnd().EndsWith(")"))
+            if (index < 0 || !clause.TrimEnd().EndsWith(")") || clause.TrimEnd().EndsWith("()"))
             {
                 throw new NotSupportedException($"The where clause {clause} is not supported.");
             }

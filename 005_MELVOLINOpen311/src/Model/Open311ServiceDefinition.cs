@@ -18,10 +18,9 @@ namespace MELVOLIN.Open311.Model
         public string ServiceCode { get; set; }
 
         /// <summary>
-        /// Excluded from JSON, so this list is never filled by deserialization and stays null
-        /// unless code sets it.
+        /// Gets or sets the attributes of the service request.
         /// </summary>
-        [JsonIgnore]
+        [JsonPropertyName("attributes")]
         public IList<Open311Attribute> Attributes { get; set; }
     }
 }

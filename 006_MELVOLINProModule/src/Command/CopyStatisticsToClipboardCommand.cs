@@ -1,6 +1,7 @@
 namespace MELVOLIN.Pro.Module.Command
 {
     using ViewModel;
+    using NLog;
     using System;
     using System.Windows.Input;
 
@@ -10,10 +11,12 @@ namespace MELVOLIN.Pro.Module.Command
     internal class CopyStatisticsToClipboardCommand : ICommand
     {
         private readonly TableViewDockpaneViewModel _model;
+        private readonly Logger _logger;
 
         internal CopyStatisticsToClipboardCommand(TableViewDockpaneViewModel model)
         {
             _model = model;
+            _logger = LogManager.GetCurrentClassLogger();
         }
 
         public bool CanExecute(object parameter)
@@ -23,13 +26,14 @@ namespace MELVOLIN.Pro.Module.Command
 
         public void Execute(object parameter)
         {
-            // Any exception from copying is swallowed, so a failed copy gives no message.
+            // A failed copy is logged.
             try
             {
                 _model.CopyToClipboard();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _logger.Error(ex.Message);
             }
         }
 

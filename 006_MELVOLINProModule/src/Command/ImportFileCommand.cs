@@ -81,6 +81,10 @@ namespace MELVOLIN.Pro.Module.Command
             _viewModel.TableView = result.Table.AsDataView();
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
     }
 }

@@ -54,8 +54,9 @@ namespace MELVOLIN.Pro.Module.Command
             var tabItem = new MelvolinTabItem { Header = sourceName, MelvolinView = view };
 
             var viewModel = MelvolinModule.Current.TableViewsViewModel;
-            // The tab is added before loading; on a COMException it is removed again and the view
-            // model refreshed, while other exceptions propagate and leave the tab in place.
+            // The tab is added before loading; on a COMException it is logged, the tab removed again
+            // and the view model refreshed, while other exceptions propagate and leave the tab in
+            // place.
             viewModel.AddTabItem(tabItem, true);
 
             try
@@ -63,8 +64,9 @@ namespace MELVOLIN.Pro.Module.Command
                 _viewModel.LoadFile(fileName, true, false, true);
                 viewModel.ShowTabItem(tabItem);
             }
-            catch (COMException)
+            catch (COMException ex)
             {
+                _logger.Error(ex.Message);
                 viewModel.RemoveTabItem(tabItem);
                 _viewModel.Refresh();
             }

@@ -227,10 +227,12 @@ namespace MELVOLIN.Pro.Module.Model
         {
             var count = 0L;
             if (FeatureLayer is not null && FeatureLayer.GetFeatureClass() is not null) {
-                count = FeatureLayer.GetFeatureClass().Select(null).GetCount();
+                using var selection = FeatureLayer.GetFeatureClass().Select(null);
+                count = selection.GetCount();
             }
             if (StandaloneTable is not null && StandaloneTable.GetTable() is not null) {
-                count = StandaloneTable.GetTable().Select(null).GetCount();
+                using var selection = StandaloneTable.GetTable().Select(null);
+                count = selection.GetCount();
             }
             return (int)count;
         }
@@ -248,7 +250,8 @@ namespace MELVOLIN.Pro.Module.Model
                         return EmptyIdList;
                     }
 
-                    return new List<long>(FeatureLayer.GetSelection().GetObjectIDs());
+                    using var selection = FeatureLayer.GetSelection();
+                    return new List<long>(selection.GetObjectIDs());
                 }
                 if (StandaloneTable is not null)
                 {
@@ -256,7 +259,8 @@ namespace MELVOLIN.Pro.Module.Model
                         return EmptyIdList;
                     }
 
-                    return new List<long>(StandaloneTable.GetSelection().GetObjectIDs());
+                    using var selection = StandaloneTable.GetSelection();
+                    return new List<long>(selection.GetObjectIDs());
                 }
                 return EmptyIdList;
             }
@@ -343,10 +347,16 @@ namespace MELVOLIN.Pro.Module.Model
         /// <summary>
         /// For field OBJECTID and ids {3, 7, 9} this yields "OBJECTID IN (3,7,9)". The flag is set
         /// after the first id, so only later ids get a leading comma. The invariant culture keeps
-        /// ids free of group separators.
+        /// ids free of group separators. No ids give "1 = 0", which matches no row, as "IN ()" is
+        /// no valid clause.
         /// </summary>
         private string CreateWhereClause(ICollection<long> objectIds)
         {
+            if (0 == objectIds.Count)
+            {
+                return "1 = 0";
+            }
+
             var whereBuilder = new StringBuilder();
             whereBuilder.AppendFormat(CultureInfo.InvariantCulture, "{0} IN (", ObjectIdFieldName);
             var first = false;

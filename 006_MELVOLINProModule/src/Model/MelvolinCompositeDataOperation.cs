@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace MELVOLIN.Pro.Module.Model
 {
     /// <summary>
-    /// Enumerating a stack yields the newest entry first. Undo, Redo and UndoCache therefore all
-    /// run in reverse order of Add.
+    /// Enumerating a stack yields the newest entry first: Undo and UndoCache run in reverse order
+    /// of Add, Redo runs in the order of Add.
     /// </summary>
     class MelvolinCompositeDataOperation : IMelvolinRecordOperation
     {
@@ -22,7 +23,7 @@ namespace MELVOLIN.Pro.Module.Model
 
         public void Redo()
         {
-            foreach (var operation in _operations)
+            foreach (var operation in _operations.Reverse())
             {
                 operation.Redo();
             }

@@ -41,7 +41,7 @@ namespace MELVOLIN.Pro.Module.Model
 
         public void Show()
         {
-            _notifyIcon.Icon = new Icon(SystemIcons.Hand, 40, 40);
+            _notifyIcon.Icon ??= new Icon(SystemIcons.Hand, 40, 40);
             _notifyIcon.Visible = true;
             // Title and Message are read when Show is called. The balloon timeout is 4000 ms.
             _notifyIcon.ShowBalloonTip(4000, Title, Message, ToolTipIcon.Info);

@@ -4,6 +4,7 @@ using ArcGIS.Desktop.Framework.Contracts;
 using ArcGIS.Desktop.Framework.Controls;
 using MELVOLIN.Datasources;
 using MELVOLIN.Pro.Module.ViewModel;
+using NLog;
 
 namespace MELVOLIN.Pro.Module.View
 {
@@ -15,16 +16,16 @@ namespace MELVOLIN.Pro.Module.View
         public Open311QueryTablesourceView(Open311Tablesource tableSource)
         {
             InitializeComponent();
-            // If the view model throws, the view stays without a DataContext and the control shows
-            // unbound.
+            // If the view model throws, the error is logged and the view stays without a
+            // DataContext, so the control shows unbound.
             try
             {
                 var viewModel = new Open311QueryTableViewModel(tableSource);
                 DataContext = viewModel;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // for alive debugging
+                LogManager.GetCurrentClassLogger().Error(ex.Message);
             }
         } 
         /// <summary>

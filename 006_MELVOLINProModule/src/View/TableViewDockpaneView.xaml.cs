@@ -87,8 +87,7 @@ namespace MELVOLIN.Pro.Module.View
                     var fileLoaded = false;
                     
                     // Loading runs off the UI thread so a large file does not freeze the panel.
-                    // Only a COMException is swallowed here; any other exception faults the task
-                    // and still reaches the continuation with the flag false.
+                    // A failed load is logged and reaches the continuation with the flag false.
                     Task.Run(() =>
                     {
                         try
@@ -98,8 +97,9 @@ namespace MELVOLIN.Pro.Module.View
                             // on a complete load.
                             fileLoaded = true;
                         }
-                        catch (COMException)
+                        catch (Exception ex)
                         {
+                            _logger.Error(ex.Message);
                         }
                     })
                     .ContinueWith((task) => {

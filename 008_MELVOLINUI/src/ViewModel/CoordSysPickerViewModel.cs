@@ -399,7 +399,7 @@ namespace MELVOLIN.UI.ViewModel
     //Method <ShowError>
     private static void ShowError(System.Exception ex)
     {
-      // Kept out of Filter, so that the search itself loads no WPF type.
+      // Kept out of Filter and LoadSpatialReferences, so that they load no WPF type.
       MessageBox.Show(ex.Message + "\r\n" + ex.StackTrace);
     }
     //</ShowError>
@@ -464,8 +464,8 @@ namespace MELVOLIN.UI.ViewModel
         for (int i = 0; i < pcs.Systems.Count; i++)
         {
           // Lines are "Category/Region/.../Name|second|code|wkt". The category must equal one of
-          // the two localized names. Otherwise the lookup throws and loading stops before
-          // categories 1 and 2 are filled.
+          // the two localized names. Otherwise the lookup throws, loading stops before
+          // categories 1 and 2 are filled and the error is shown.
           var temp = pcs.Systems[i].Split(new char[] { '|' });
           var temp2 = temp[0].Split(new char[] { '/' });
 
@@ -553,8 +553,10 @@ namespace MELVOLIN.UI.ViewModel
         _coordSystems[2].CoordSystems = 
           new ObservableCollection<ICoordSystem>(coordSystem[projCategory].Values.ToList());
       }
-      catch (System.Exception)
-      { }
+      catch (System.Exception ex)
+      {
+        ShowError(ex);
+      }
 
     }
     //</LoadSpatialReferences>

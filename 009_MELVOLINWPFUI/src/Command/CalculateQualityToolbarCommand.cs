@@ -29,8 +29,14 @@ internal class CalculateQualityToolbarCommand : BaseToolbarCommand
                 return result;
             }).ContinueWith(task => // Continue on UI thread:
             {
-                // If the calculation threw, reading Result throws an AggregateException inside the
-                // continuation.
+                // If the calculation threw, its error is shown and no result is passed on.
+                if (task.IsFaulted)
+                {
+                    ArcGIS.Desktop.Framework.Dialogs.MessageBox.Show(Application.Current.MainWindow,
+                        task.Exception.InnerException.Message, Resources.DialogResources.DialogCaption);
+                    return;
+                }
+
                 var result = task.Result;
                 // FromCurrentSynchronizationContext requires Execute to run on the UI thread;
                 // otherwise it throws.

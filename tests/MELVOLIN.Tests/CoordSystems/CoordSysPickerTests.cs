@@ -82,6 +82,8 @@ public class CoordSysPickerTests
             tree[0].CoordSystems.Remove(favorite);
             FavoritesClass.SaveFavorites(tree[0].CoordSystems);
             Assert.Empty(Tree(Load("en-US"))[0].CoordSystems);
+            // No favourites folder of the desktop applications here: none read from there.
+            Assert.Empty(FavoritesClass.ReadArcGisProFavorites());
         }
         finally
         {

@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using ArcGIS.Core.Data;
+using ArcGIS.Core.Data.DDL;
 using ArcGIS.Desktop.Mapping;
 using MELVOLIN.Pro.Module.Model;
 using MELVOLIN.WPF.UI.Model;
@@ -130,5 +134,51 @@ public class OperationStackTests
         tab.EndTransaction();
 
         Assert.Equal((0, 2), (raised, tab.QualifiedRecordCount));
+    }
+
+    private sealed class Logged(List<string> log, string name) : IMelvolinRecordOperation
+    {
+        public void Redo() => log.Add("redo " + name);
+
+        public void Undo() => log.Add("undo " + name);
+
+        public void UndoCache() => log.Add("cache " + name);
+    }
+
+    [Fact]
+    public void ACompositeRedoesInItsOrderAndUndoesBackwards()
+    {
+        var log = new List<string>();
+        var composite = new MelvolinCompositeDataOperation();
+        composite.Add(new Logged(log, "create"));
+        composite.Add(new Logged(log, "modify"));
+
+        composite.Undo();
+        composite.Redo();
+
+        Assert.Equal(new[] { "undo modify", "undo create", "redo create", "redo modify" }, log);
+    }
+
+    [Fact]
+    public void SearchingNoObjectIdsFindsNoRows()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid():N}.gdb");
+        try
+        {
+            var geodatabase = SchemaBuilder.CreateGeodatabase(new FileGeodatabaseConnectionPath(new Uri(path)));
+            var builder = new SchemaBuilder(geodatabase);
+            builder.Create(new TableDescription("Requests", new[] { ArcGIS.Core.Data.DDL.FieldDescription.CreateObjectIDField() }));
+            builder.Build();
+            var table = geodatabase.OpenDataset<Table>("Requests");
+            table.CreateRow(table.CreateRowBuffer());
+
+            using var cursor = ArcGisMapMemberWrapper.Create(new StandaloneTable("Requests", table)).Search(new List<long>());
+
+            Assert.False(cursor.MoveNext());
+        }
+        finally
+        {
+            Directory.Delete(path, true);
+        }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Text.Json;
 using MELVOLIN.Open311;
+using MELVOLIN.Open311.Model;
 using Xunit;
 
 namespace MELVOLIN.Tests.Open311;
@@ -53,5 +55,17 @@ public class Open311ClientTests : IClassFixture<Open311ServerFixture>
         var ex = Assert.Throws<HttpException>(() => client.QueryRequests());
 
         Assert.Equal(HttpStatusCode.NotFound, ex.StatusCode);
+    }
+
+    [Fact]
+    public void AServiceDefinitionKeepsItsAttributes()
+    {
+        var definition = JsonSerializer.Deserialize<Open311ServiceDefinition>(
+            "{\"service_code\":\"001\",\"attributes\":[{\"code\":\"DEPTH\",\"datatype\":\"number\",\"required\":\"true\"}]}",
+            new JsonSerializerOptions(JsonSerializerDefaults.Web));
+
+        var attribute = Assert.Single(definition.Attributes);
+        Assert.Equal("DEPTH", attribute.Id);
+        Assert.Equal(Open311AttributeDatatype.Number, attribute.GetDatatype());
     }
 }

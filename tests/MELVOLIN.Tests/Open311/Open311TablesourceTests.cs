@@ -68,17 +68,17 @@ public class Open311TablesourceTests : IClassFixture<Open311ServerFixture>
     }
 
     [Fact]
-    public void AnEmptyResultGivesNoRowsAndARequestWithoutIdEndsThem()
+    public void AnEmptyResultGivesNoRowsAndARequestWithoutIdIsSkipped()
     {
         var empty = new Open311Tablesource("Requests", _server.Endpoint, null) { ServiceCodes = new List<string> { "999" } };
         Assert.Empty(ReadAll(empty.Rows, 2));
 
-        // The second request of code 004 has an id, but the first has none and ends the rows.
+        // The first request of code 004 has no id; the second one still comes, as row 1.
         var broken = new Open311Tablesource("Requests", _server.Endpoint, null) { ServiceCodes = new List<string> { "004" } };
-        Assert.Empty(ReadAll(broken.Rows, 2));
+        Assert.Equal(new object[] { 1L, "6" }, Assert.Single(ReadAll(broken.Rows, 2)));
 
-        // Without service codes every request is read, up to the one without an id.
+        // Without service codes every request with an id is read.
         var all = new Open311Tablesource("Requests", _server.Endpoint, null);
-        Assert.Equal(new[] { "1", "2", "3", "4" }, ReadAll(all.Rows, 2).Select(r => (string)r[1]));
+        Assert.Equal(new[] { "1", "2", "3", "4", "6" }, ReadAll(all.Rows, 2).Select(r => (string)r[1]));
     }
 }

@@ -136,6 +136,7 @@ public class ExporterTests : IDisposable
     [Theory]
     [InlineData("t", "7")]
     [InlineData("m", "3")]
+    [InlineData("j", "2024")]
     [InlineData("mm-jj", "03-24")]
     [InlineData("%", null)]
     public void ConvertToStringMapsTheTableFormats(string format, string expected) =>

@@ -73,6 +73,9 @@ public class NativeWorkspaceTests : IDisposable
                 points.InsertRow();
             }
 
+            // A spatial reference the workspace does not know gives no feature class.
+            Assert.Null(workspace.CreateFeatureClass("Elsewhere", new List<IFieldDefinition>(),
+                new GeometryDefinition(GeometryType.Point, new MelvolinSpatialReference { Wkid = 25832 })));
             Assert.Equal(new[] { "Spots", "Trees" }, workspace.GetTableDefinitions().Select(d => d.TableName).Order());
         }
 
@@ -104,5 +107,15 @@ public class NativeWorkspaceTests : IDisposable
         var fields = new[] { "Name", "1st", "OBJECTID", "shape", "a-b" }.Select(f =>
             (workspace.ValidateFieldName(f, out var validated), validated));
         Assert.Equal(new[] { (false, "Name"), (true, "F1st"), (true, "OBJECTID_2"), (true, "shape_2"), (true, "a_b") }, fields);
+    }
+
+    [Fact]
+    public void AFakeCursorYieldsItsRowCount()
+    {
+        using var cursor = new MelvolinFakeRowCursor(2);
+        var ids = new List<long>();
+        while (cursor.MoveNext()) ids.Add(cursor.Current.GetObjectId());
+
+        Assert.Equal(new long[] { 0, 1 }, ids);
     }
 }
