@@ -6,7 +6,6 @@ using NLog;
 using MELVOLIN.Pro.Module.ViewModel;
 using MELVOLIN.WPF.UI.View;
 using MELVOLIN.WPF.UI.ViewModel;
-using System.Runtime.InteropServices;
 
 namespace MELVOLIN.Pro.Module.View
 {
