@@ -6,6 +6,7 @@ using NLog;
 using MELVOLIN.Pro.Module.Command;
 using MELVOLIN.WPF.UI.ViewModel;
 using System.IO;
+using System.Text;
 using System.Windows;
 using MessageBox = ArcGIS.Desktop.Framework.Dialogs.MessageBox;
 
@@ -37,9 +38,9 @@ namespace MELVOLIN.Pro.Module
                 {
                     var clipboard = Clipboard.GetText(TextDataFormat.UnicodeText);
                     // The import command takes a file path, so the clipboard text goes into a new
-                    // empty temp file.
+                    // empty temp file, in the Windows-1252 code page that the import reads it in.
                     var tempPath = Path.GetTempFileName();
-                    File.AppendAllText(tempPath, clipboard);
+                    File.AppendAllText(tempPath, clipboard, CodePagesEncodingProvider.Instance.GetEncoding(1252));
 
                     try
                     {

@@ -351,10 +351,15 @@ namespace MELVOLIN.Pro.Workflow
                         // replace with value to support more than two chars
                         string validFormat = format;
                         // The replacements run in this order, so an "m" written as "t" or "j"
-                        // cannot be mapped twice. For example "m-j" becomes "M-y".
-                        validFormat = validFormat.Replace("t", "d");
-                        validFormat = validFormat.Replace("j", "y");
-                        validFormat = validFormat.Replace("m", "M");
+                        // cannot be mapped twice. For example "m-j" becomes "M-y". A format that
+                        // already writes the month as "M", such as the tab's date and time
+                        // pattern, is a .NET one and keeps its "mm" minutes.
+                        if (!format.Contains('M'))
+                        {
+                            validFormat = validFormat.Replace("t", "d");
+                            validFormat = validFormat.Replace("j", "y");
+                            validFormat = validFormat.Replace("m", "M");
+                        }
                         // The current UI culture decides month names and separators, so the same
                         // date can export differently on other machines.
                         return dateTime.ToString(validFormat, CultureInfo.CurrentUICulture);

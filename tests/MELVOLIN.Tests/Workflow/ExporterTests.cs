@@ -138,6 +138,7 @@ public class ExporterTests : IDisposable
     [InlineData("m", "3")]
     [InlineData("j", "2024")]
     [InlineData("mm-jj", "03-24")]
+    [InlineData("dd.MM.yyyy HH:mm", "07.03.2024 15:04")]
     [InlineData("%", null)]
     public void ConvertToStringMapsTheTableFormats(string format, string expected) =>
         Assert.Equal(expected ?? Day.ToShortDateString(), MelvolinTableExporter.ConvertToString(Day, format));
