@@ -9,7 +9,7 @@ namespace Interop.Table2COM
 	[ComImport]
 	[Guid("241F2F57-1802-4239-B94B-CBC208B580EB")]
 	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-	[TypeLibType(4096)]
+	[TypeLibType(TypeLibTypeFlags.FDispatchable)]
 	public interface _IManagerEvents
 	{
 	}
@@ -19,7 +19,7 @@ namespace Interop.Table2COM
 	/// </summary>
 	[ComEventInterface(typeof(_IManagerEvents), typeof(_IManagerEvents_EventProvider))]
 	[ComVisible(false)]
-	[TypeLibType(16)]
+	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	public interface _IManagerEvents_Event
 	{
 	}

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Collections;
 namespace Interop.Table2COM
 {
-	[TypeLibType(16)]
+	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	[ClassInterface(ClassInterfaceType.None)]
 	public sealed class _IManagerEvents_SinkHelper : _IManagerEvents
 	{
@@ -24,28 +24,10 @@ namespace Interop.Table2COM
 		private void Init()
 		{
 			IConnectionPoint connectionPoint = null;
-			// Builds the IID of the event source interface from its raw bytes, so
-			// FindConnectionPoint asks for the same interface the component exposes events on.
-			Guid tGUID = new Guid(new byte[]
-			{
-				87,
-				47,
-				31,
-				36,
-				2,
-				24,
-				57,
-				66,
-				185,
-				75,
-				203,
-				194,
-				8,
-				181,
-				128,
-				235
-			});
-			((IConnectionPointContainer)this.m_wkConnectionPointContainer.Target).FindConnectionPoint(ref tGUID, out connectionPoint);
+			// The IID of the event source interface, so FindConnectionPoint asks for the same
+			// interface the component exposes events on.
+			Guid eventsIid = typeof(_IManagerEvents).GUID;
+			((IConnectionPointContainer)this.m_wkConnectionPointContainer.Target).FindConnectionPoint(ref eventsIid, out connectionPoint);
 			// Stays null if the container has no such connection point, because
 			// FindConnectionPoint leaves it unset then.
 			this.m_ConnectionPoint = connectionPoint;
@@ -72,7 +54,7 @@ namespace Interop.Table2COM
 		}
 	}
 	[Guid("1CB32A15-7635-4A04-B628-63CDA14182D3")]
-	[TypeLibType(4160)]
+	[TypeLibType(TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FDual)]
 	[ComImport]
 	public interface IManager
 	{
@@ -90,7 +72,7 @@ namespace Interop.Table2COM
 		void Initialize();
 	}
 	[ComSourceInterfaces("Interop.Table2COM._IManagerEvents\0\0")]
-	[TypeLibType(2)]
+	[TypeLibType(TypeLibTypeFlags.FCanCreate)]
 	[ClassInterface(ClassInterfaceType.None)]
 	[Guid("BF76FE33-687B-49D6-9572-656DFA660710")]
 	[ComImport]
