@@ -56,21 +56,20 @@ internal class Open311Cursor : IRowCursor
                     // results are concatenated, so rows are grouped by code in list order.
                     if (ServiceCodes != null && 0 < ServiceCodes.Count)
                     {
-                        var s = new List<Open311Request>();
+                        var requests = new List<Open311Request>();
 
                         foreach (var serviceCode in ServiceCodes)
                         {
                             try
                             {
-                                var r = _client.QueryRequestsUsingDate(StartDate, EndDate, serviceCode, State, _page);
-                                s.AddRange(r);
+                                requests.AddRange(_client.QueryRequestsUsingDate(StartDate, EndDate, serviceCode, State, _page));
                             }
                             catch (Exception)
                             {
                             }
                         }
 
-                        result = s;
+                        result = requests;
                         _page++;
                     }
                     else
@@ -90,21 +89,20 @@ internal class Open311Cursor : IRowCursor
                 {
                     if (ServiceCodes != null && 0 < ServiceCodes.Count)
                     {
-                        var s = new List<Open311Request>();
+                        var requests = new List<Open311Request>();
 
                         foreach (var serviceCode in ServiceCodes)
                         {
                             try
                             {
-                                var r = _client.QueryRequests(serviceCode, State, _page);
-                                s.AddRange(r);
+                                requests.AddRange(_client.QueryRequests(serviceCode, State, _page));
                             }
                             catch (Exception)
                             {
                             }
                         }
 
-                        result = s;
+                        result = requests;
                         _page++;
                     }
                     else
@@ -129,9 +127,9 @@ internal class Open311Cursor : IRowCursor
             if (_enumerator.MoveNext())
             {
                 // A request with a null or empty ServiceRequestId is skipped.
-                var n = !string.IsNullOrEmpty(_enumerator.Current?.ServiceRequestId);
-                if (n) _oid++;
-                return n || MoveNext();
+                var hasId = !string.IsNullOrEmpty(_enumerator.Current?.ServiceRequestId);
+                if (hasId) _oid++;
+                return hasId || MoveNext();
             }
             else
             {
@@ -141,9 +139,9 @@ internal class Open311Cursor : IRowCursor
 
         if (_enumerator.MoveNext())
         {
-            var n = !string.IsNullOrEmpty(_enumerator.Current?.ServiceRequestId);
-            if (n) _oid++;
-            return n || MoveNext();
+            var hasId = !string.IsNullOrEmpty(_enumerator.Current?.ServiceRequestId);
+            if (hasId) _oid++;
+            return hasId || MoveNext();
         }
         else
         {
@@ -156,11 +154,10 @@ internal class Open311Cursor : IRowCursor
     /// </summary>
     public int FindField(string fieldName)
     {
-        var s = Open311Row.GetSchema();
-        for (var i = 0; i < s.Count; i++)
+        var schema = Open311Row.GetSchema();
+        for (var i = 0; i < schema.Count; i++)
         {
-            var f = s[i];
-            if (string.Compare(fieldName, f.FieldName, true) == 0)
+            if (string.Compare(fieldName, schema[i].FieldName, true) == 0)
             {
                 return i;
             }
@@ -175,10 +172,10 @@ internal class Open311Cursor : IRowCursor
         {
             // Null before the first successful MoveNext.
             if (_enumerator == null) return null;
-            var e = _enumerator.Current;
-            if (e == null) return null;
+            var request = _enumerator.Current;
+            if (request == null) return null;
             // A new row object is built on each read, carrying the current row id.
-            return new Open311Row(_oid, e);
+            return new Open311Row(_oid, request);
         }
     }
 }

@@ -84,112 +84,112 @@ internal class Open311Row : IRow
     }
 
     /// <summary>
-    /// Builds a new list on each call. FieldIndex is taken from l.Count before each Add, so it
+    /// Builds a new list on each call. FieldIndex is taken from fields.Count before each Add, so it
     /// equals the position in the list: ID is 0 and MediaUrl is 17. Reordering, inserting or
     /// removing an entry here means changing both GetValue switches to match.
     /// </summary>
     internal static IList<IFieldDefinition> GetSchema()
     {
-        var l = new List<IFieldDefinition>();
+        var fields = new List<IFieldDefinition>();
 
         // Integer type for the running row id, even though it is held as a long.
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
             {
-                OriginalName = "ID", FieldName = "ID", IsShapeField = false, FieldIndex = l.Count,
+                OriginalName = "ID", FieldName = "ID", IsShapeField = false, FieldIndex = fields.Count,
                 FieldType = FieldType.Integer
             }
         );
 
         // The service request id stays a string, as the server sends it.
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
             OriginalName = "ServiceID", FieldName = "ServiceID", IsShapeField = false,
-            FieldIndex = l.Count, FieldType = FieldType.String
+            FieldIndex = fields.Count, FieldType = FieldType.String
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Latitude", FieldName = "Latitude", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Latitude", FieldName = "Latitude", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.Double
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Longitude", FieldName = "Longitude", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Longitude", FieldName = "Longitude", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.Double
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Status", FieldName = "Status", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Status", FieldName = "Status", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.String
         });
 
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Notes", FieldName = "Notes", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Notes", FieldName = "Notes", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.String
         });
 
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Name", FieldName = "Name", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Name", FieldName = "Name", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.String
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Code", FieldName = "Code", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Code", FieldName = "Code", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.String
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Description", FieldName = "Description", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Description", FieldName = "Description", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.String
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Responsible", FieldName = "Responsible", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Responsible", FieldName = "Responsible", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.String
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Notice", FieldName = "Notice", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Notice", FieldName = "Notice", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.String
         });
         // Requested, Updated and Expected are typed as dates and return the request's date-time
         // values.
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Requested", FieldName = "Requested", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Requested", FieldName = "Requested", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.Date
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Updated", FieldName = "Updated", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Updated", FieldName = "Updated", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.Date
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Expected", FieldName = "Expected", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Expected", FieldName = "Expected", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.Date
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "Address", FieldName = "Address", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "Address", FieldName = "Address", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.String
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "AddressId", FieldName = "AddressId", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "AddressId", FieldName = "AddressId", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.String
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "ZipCode", FieldName = "ZipCode", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "ZipCode", FieldName = "ZipCode", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.String
         });
-        l.Add(new SimpleFielddefinition
+        fields.Add(new SimpleFielddefinition
         {
-            OriginalName = "MediaUrl", FieldName = "MediaUrl", IsShapeField = false, FieldIndex = l.Count,
+            OriginalName = "MediaUrl", FieldName = "MediaUrl", IsShapeField = false, FieldIndex = fields.Count,
             FieldType = FieldType.String
         });
-        return l;
+        return fields;
     }
 }

@@ -49,27 +49,27 @@ public class Open311Tablesource: ITableSource
     {
         get
         {
-            var c = new Open311Cursor(_client);
+            var cursor = new Open311Cursor(_client);
 
             if (StartDate.HasValue)
             {
-                c.StartDate = StartDate;
+                cursor.StartDate = StartDate;
             }
             if (EndDate.HasValue)
             {
-                c.EndDate = EndDate;
+                cursor.EndDate = EndDate;
             }
             if (ServiceCodes != null)
             {
-                c.ServiceCodes = ServiceCodes;
+                cursor.ServiceCodes = ServiceCodes;
             }
             // An empty State is left as null on the cursor, so no status filter is sent.
             if (!string.IsNullOrEmpty(State))
             {
-                c.State = State;
+                cursor.State = State;
             }
 
-            return c;
+            return cursor;
         }
     }
 }
