@@ -66,7 +66,7 @@ namespace MELVOLIN.Open311
         /// <summary>
         /// Queries the requests (closed and opened).
         /// </summary>
-        /// <param name="serviceCode">The service code at <see cref="Open311ServiceRequestType.Code"/>.</param>
+        /// <param name="serviceCode">The service code at <see cref="Open311ServiceRequestType.ServiceCode"/>.</param>
         /// <param name="status">The status.</param>
         /// <param name="page">The page number starting at 1.</param>
         /// <returns></returns>
