@@ -289,9 +289,9 @@ namespace MELVOLIN.UI.ViewModel
             if (exactmatch) { break; }
             if (csBase is CoordSystemInfo)
             {
-              var m = Proofmatch(csBase as CoordSystemInfo, Text);
+              var match = Proofmatch(csBase as CoordSystemInfo, Text);
               // An exact match replaces everything collected so far and ends the search.
-              if (m == Matches.exactmatch)
+              if (match == Matches.exactmatch)
               {
                 // You found a exact match
                 FilteredCoordSystems.Clear();
@@ -299,7 +299,7 @@ namespace MELVOLIN.UI.ViewModel
                 csBase.IsVisible = true;
                 exactmatch = true;
               }
-              else if (m == Matches.partialmacht)
+              else if (match == Matches.partialmacht)
               {
                 FilteredCoordSystems.Add(csBase);
                 csBase.IsVisible = true;
@@ -315,8 +315,8 @@ namespace MELVOLIN.UI.ViewModel
               var reg = csBase as CoordSystemRegion;
               foreach (CoordSystemBase child in reg.CoordSystems)
               {
-                var m = Proofmatch(child as CoordSystemInfo, Text);
-                if (m == Matches.exactmatch)
+                var match = Proofmatch(child as CoordSystemInfo, Text);
+                if (match == Matches.exactmatch)
                 {
                   FilteredCoordSystems.Clear();
                   FilteredCoordSystems.Add(child);
@@ -324,7 +324,7 @@ namespace MELVOLIN.UI.ViewModel
                   exactmatch = true;
                   break;
                 }
-                else if (m == Matches.partialmacht)
+                else if (match == Matches.partialmacht)
                 {
                   FilteredCoordSystems.Add(child);
                   child.IsVisible = true;
