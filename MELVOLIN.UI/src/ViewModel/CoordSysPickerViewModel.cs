@@ -433,7 +433,7 @@ namespace MELVOLIN.UI.ViewModel
     {
       // Maps category name to region key to region node, so lines with the same region path share
       // one node.
-      Dictionary<string, Dictionary<string, CoordSystemBase>> coordSystem = new Dictionary<string, Dictionary<string, CoordSystemBase>>();
+      Dictionary<string, Dictionary<string, CoordSystemBase>> regionsByCategory = new Dictionary<string, Dictionary<string, CoordSystemBase>>();
       
       
       try
@@ -457,47 +457,47 @@ namespace MELVOLIN.UI.ViewModel
               
         PossibleCoordinateSystems pcs = new PossibleCoordinateSystems();
         pcs.ReadCoordsystems();
-        coordSystem.Clear();
-        coordSystem.Add(projCategory, new Dictionary<string, CoordSystemBase>());
-        coordSystem.Add(geogrCategory, new Dictionary<string, CoordSystemBase>());
+        regionsByCategory.Clear();
+        regionsByCategory.Add(projCategory, new Dictionary<string, CoordSystemBase>());
+        regionsByCategory.Add(geogrCategory, new Dictionary<string, CoordSystemBase>());
 
         for (int i = 0; i < pcs.Systems.Count; i++)
         {
           // Lines are "Category/Region/.../Name|second|code|wkt". The category must equal one of
           // the two localized names. Otherwise the lookup throws, loading stops before
           // categories 1 and 2 are filled and the error is shown.
-          var temp = pcs.Systems[i].Split(new char[] { '|' });
-          var temp2 = temp[0].Split(new char[] { '/' });
+          var fields = pcs.Systems[i].Split(new char[] { '|' });
+          var pathParts = fields[0].Split(new char[] { '/' });
 
-          string category = temp2[0];
+          string category = pathParts[0];
           string regionKey = "";
-          string dummy = "";
+          string separator = "";
           // Middle path segments are joined with ", ". For example, "X/Europe/Germany/N" gives the
           // region key "Europe, Germany". "X/N" gives "", and all such entries share one unnamed
           // region.
-          for (int ii = 1; ii < temp2.Length - 1; ii++)
+          for (int ii = 1; ii < pathParts.Length - 1; ii++)
           {
-            regionKey += dummy + temp2[ii];
-            dummy = ", ";
+            regionKey += separator + pathParts[ii];
+            separator = ", ";
           }
           // For example, the name "N" with a second field "S" gives "N (S)".
-          string completeName = string.Format("{0} ({1})", temp2[temp2.Length - 1], temp[1]);
-          string displayname = temp2[temp2.Length - 1];
-          var wkid = int.Parse(temp[2]);
-          string wkt = temp[3];
+          string completeName = string.Format("{0} ({1})", pathParts[pathParts.Length - 1], fields[1]);
+          string displayname = pathParts[pathParts.Length - 1];
+          var wkid = int.Parse(fields[2]);
+          string wkt = fields[3];
 
-          if (!coordSystem[category].ContainsKey(regionKey))
+          if (!regionsByCategory[category].ContainsKey(regionKey))
           {
                 
             region = (CoordSystemRegion)new CoordSystemRegion(_coordSystems.Get(category), regionKey);
             region.CoordSystems =
             new ObservableCollection<ICoordSystem>();
             region.Name = regionKey;
-            coordSystem[category].Add(regionKey, region);
+            regionsByCategory[category].Add(regionKey, region);
           }
           else
           {
-            region = (CoordSystemRegion)coordSystem[category][regionKey];
+            region = (CoordSystemRegion)regionsByCategory[category][regionKey];
           }
 
 
@@ -512,46 +512,46 @@ namespace MELVOLIN.UI.ViewModel
           info.ParentCoordSystem = region;
           region.CoordSystems.Add(info);
 
-          var wktInput = temp[temp.Length - 1].Substring(8, (temp[temp.Length - 1].Length - 9));
+          var wktInput = fields[fields.Length - 1].Substring(8, (fields[fields.Length - 1].Length - 9));
 
           //Datumm
-          var Tmp = wktInput.IndexOf(date) + date.Length + 1;
-          var tmp2 = wktInput.IndexOf(spheroid) - 1;
-          string datumString = wktInput.Substring(Tmp, tmp2 - Tmp);
+          var start = wktInput.IndexOf(date) + date.Length + 1;
+          var end = wktInput.IndexOf(spheroid) - 1;
+          string datumString = wktInput.Substring(start, end - start);
           datumString = datumString.Replace("''", "");
           info.Datum = datumString;
 
           //Spheroid
-          Tmp = wktInput.IndexOf(spheroid) + spheroid.Length + 1;
-          tmp2 = wktInput.IndexOf(primem) - 3;
-          string spheroidString = wktInput.Substring(Tmp, tmp2 - Tmp);
+          start = wktInput.IndexOf(spheroid) + spheroid.Length + 1;
+          end = wktInput.IndexOf(primem) - 3;
+          string spheroidString = wktInput.Substring(start, end - start);
           spheroidString = spheroidString.Replace("''", "");
           // Only the spheroid name is kept, cut at its first comma.
           spheroidString = spheroidString.Substring(0, spheroidString.IndexOf(","));
           info.Speroid = spheroidString;
 
           //PRIMEM
-          Tmp = wktInput.IndexOf(primem) + primem.Length + 1;
-          tmp2 = wktInput.IndexOf(unit) - 2;
-          string PRIMEMString = wktInput.Substring(Tmp, tmp2 - Tmp);
+          start = wktInput.IndexOf(primem) + primem.Length + 1;
+          end = wktInput.IndexOf(unit) - 2;
+          string PRIMEMString = wktInput.Substring(start, end - start);
           PRIMEMString = PRIMEMString.Replace("''", "");
           // Only the text after the first comma is kept.
           PRIMEMString = PRIMEMString.Substring(PRIMEMString.IndexOf(",") + 1);
           info.Primem = PRIMEMString;
 
           //UNIT
-          Tmp = wktInput.IndexOf(unit) + unit.Length + 1;
-          tmp2 = wktInput.IndexOf("]", Tmp);
-          string UNITString = wktInput.Substring(Tmp, tmp2 - Tmp);
+          start = wktInput.IndexOf(unit) + unit.Length + 1;
+          end = wktInput.IndexOf("]", start);
+          string UNITString = wktInput.Substring(start, end - start);
           UNITString = UNITString.Replace("''", "");
           // Only the unit name is kept, cut at its first comma.
           UNITString = UNITString.Substring(0, UNITString.IndexOf(","));
           info.Unit = UNITString;
         }
         _coordSystems[1].CoordSystems =
-          new ObservableCollection<ICoordSystem>(coordSystem[geogrCategory].Values.ToList());
+          new ObservableCollection<ICoordSystem>(regionsByCategory[geogrCategory].Values.ToList());
         _coordSystems[2].CoordSystems = 
-          new ObservableCollection<ICoordSystem>(coordSystem[projCategory].Values.ToList());
+          new ObservableCollection<ICoordSystem>(regionsByCategory[projCategory].Values.ToList());
       }
       catch (System.Exception ex)
       {
