@@ -19,7 +19,7 @@ namespace MELVOLIN.UI.ViewModel
   internal class CoordSysPickerViewModel : INotifyPropertyChanged
   {
     //These constants are needed to parse the WKT strings
-    private const string date = "DATUM";
+    private const string datum = "DATUM";
     private const string spheroid = "SPHEROID";
     private const string primem = "PRIMEM";
     private const string unit = "UNIT";
@@ -515,7 +515,7 @@ namespace MELVOLIN.UI.ViewModel
           var wktInput = fields[fields.Length - 1].Substring(8, (fields[fields.Length - 1].Length - 9));
 
           //Datumm
-          var start = wktInput.IndexOf(date) + date.Length + 1;
+          var start = wktInput.IndexOf(datum) + datum.Length + 1;
           var end = wktInput.IndexOf(spheroid) - 1;
           string datumString = wktInput.Substring(start, end - start);
           datumString = datumString.Replace("''", "");
