@@ -51,7 +51,7 @@ namespace MELVOLIN.UI.View
           }
           else
           {
-            (item as FrameworkElement).BringIntoView();
+            item.BringIntoView();
           }
         }
       }

@@ -489,7 +489,7 @@ namespace MELVOLIN.UI.ViewModel
           if (!regionsByCategory[category].ContainsKey(regionKey))
           {
                 
-            region = (CoordSystemRegion)new CoordSystemRegion(_coordSystems.Get(category), regionKey);
+            region = new CoordSystemRegion(_coordSystems.Get(category), regionKey);
             region.CoordSystems =
             new ObservableCollection<ICoordSystem>();
             region.Name = regionKey;
