@@ -10,7 +10,7 @@ namespace MELVOLIN.UI.Model
         /// <summary>
         /// The category name is used as both Name and Category.
         /// </summary>
-        public CoordSystemCategory(CoordSystemBase coordSystemBase, string category) : base(coordSystemBase, category)
+        public CoordSystemCategory(CoordSystemBase parentCoordSystem, string category) : base(parentCoordSystem, category)
         {
             this.Category = category;
         }

@@ -442,7 +442,7 @@ namespace MELVOLIN.UI.ViewModel
         _coordSystems = new CoordSystemCategoryCollection();
         // The order fixes the indexes: 0 favourites, 1 geographic, 2 projected. ExpandFavorites
         // and the assignments after the loop rely on it.
-        _coordSystems.Add(new CoordSystemCategory(coordSystemBase: null, category: favorites)
+        _coordSystems.Add(new CoordSystemCategory(parentCoordSystem: null, category: favorites)
         {
           CoordSystems = new ObservableCollection<ICoordSystem>(FavoritesClass.ReadFavorites().ToList())
         });
