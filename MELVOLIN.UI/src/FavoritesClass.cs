@@ -27,14 +27,14 @@ namespace MELVOLIN.UI
       {
         // The folder name uses the first two dot-separated parts of RealVersion, so "10.8.1" gives
         // "Desktop10.8". The result is null when the key, the value or the folder is missing.
-        var arcgisReg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\WOW6432Node\\ESRI\\ArcGIS")?.GetValue("RealVersion") as string;
-        if (!string.IsNullOrEmpty(arcgisReg))
+        var realVersion = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\WOW6432Node\\ESRI\\ArcGIS")?.GetValue("RealVersion") as string;
+        if (!string.IsNullOrEmpty(realVersion))
         {
-          var temp = arcgisReg.Split(".".ToCharArray());
-          if (temp.Length >= 2)
+          var versionParts = realVersion.Split(".".ToCharArray());
+          if (versionParts.Length >= 2)
           {
             var path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData)
-                             + "\\ESRI\\Desktop" + temp[0] + "." + temp[1] + "\\ArcMap\\Coordinate Systems";
+                             + "\\ESRI\\Desktop" + versionParts[0] + "." + versionParts[1] + "\\ArcMap\\Coordinate Systems";
             if (Directory.Exists(path))
             {
               return path;
@@ -92,8 +92,8 @@ namespace MELVOLIN.UI
         {
           // The code is taken from after the last comma, with "]" removed, so "...,4326]" gives
           // 4326. A file with a non-numeric tail is skipped.
-          var ti = File.ReadAllText(file).Split(",".ToCharArray());
-          if (int.TryParse(ti[ti.Length - 1].Replace("]", ""), out var wkid))
+          var fields = File.ReadAllText(file).Split(",".ToCharArray());
+          if (int.TryParse(fields[fields.Length - 1].Replace("]", ""), out var wkid))
           {
             var item = new CoordSystemInfo() { Wkid = wkid };
             result.Add(item);
