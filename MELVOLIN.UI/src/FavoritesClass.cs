@@ -95,8 +95,7 @@ namespace MELVOLIN.UI
           var fields = File.ReadAllText(file).Split(",".ToCharArray());
           if (int.TryParse(fields[fields.Length - 1].Replace("]", ""), out var wkid))
           {
-            var item = new CoordSystemInfo() { Wkid = wkid };
-            result.Add(item);
+            result.Add(new CoordSystemInfo() { Wkid = wkid });
           }
         }
       }

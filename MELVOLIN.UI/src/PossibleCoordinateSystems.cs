@@ -44,8 +44,7 @@ namespace MELVOLIN.UI
         // view model.
         while (!reader.EndOfStream)
         {
-          var line = reader.ReadLine();
-          Systems.Add(line);
+          Systems.Add(reader.ReadLine());
         }
       }
     }
