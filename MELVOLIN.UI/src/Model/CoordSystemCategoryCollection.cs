@@ -48,13 +48,13 @@ namespace MELVOLIN.UI.Model
         }
 
         /// <summary>
-        /// Returns the first CoordinateSystemCategory with the name specified.
+        /// Returns the first CoordSystemCategory with the name specified.
         /// </summary>
         /// <param name="name">
         /// The category name.
         /// </param>
         /// <returns>
-        /// Returns a CoordinateSystemCategory.
+        /// Returns a CoordSystemCategory.
         /// Will be null if no matching item is found.
         /// </returns>
         public CoordSystemCategory Get(string name)

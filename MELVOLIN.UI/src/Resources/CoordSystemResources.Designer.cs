@@ -183,7 +183,7 @@ namespace MELVOLIN.UI.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Select a Coordinate Sytem.
+        ///   Looks up a localized string similar to Select a Coordinate System.
         /// </summary>
         internal static string Title {
             get {
