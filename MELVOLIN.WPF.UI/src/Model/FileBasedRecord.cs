@@ -36,7 +36,7 @@ internal class FileBasedRecord : ISimpleRecordIterator, IMelvolinRecord
         // creation always runs on the UI thread.
         if (QueuedTask.OnWorker)
         {
-            ((System.Windows.Threading.DispatcherObject)Application.Current).Dispatcher.Invoke(()=> { CreateInfoZoomTable(); });
+            Application.Current.Dispatcher.Invoke(()=> { CreateInfoZoomTable(); });
         }
         else
         {
