@@ -99,21 +99,21 @@ internal class FileBasedRecord : ISimpleRecordIterator, IMelvolinRecord
             // only after MoveNext has returned true at least once.
             _table.LoadFile(_fileName, true, false, false, false);
 
-            IAttributeIterator attIter = _table.GetAllLeafAttributes();
-            if(false == attIter.Start())
+            IAttributeIterator attributeIterator = _table.GetAllLeafAttributes();
+            if(false == attributeIterator.Start())
             {
                 return false;
             }
 
-            int count = attIter.Count;
+            int count = attributeIterator.Count;
             FieldMap = new Dictionary<string, IAttribute>(count);
 
-            IAttributeBase ab;
+            IAttributeBase attributeBase;
             // The loop stops after count attributes or at the first null from the iterator,
             // whichever comes first.
-            for (int i = 0; i < count && null != (ab = attIter.MoveNext()); ++i)
+            for (int i = 0; i < count && null != (attributeBase = attributeIterator.MoveNext()); ++i)
             {
-                if (ab is IAttribute attribute)
+                if (attributeBase is IAttribute attribute)
                 {
                     // A name supplied through FieldIndices for this leaf position replaces the
                     // attribute's own name; duplicate names make Add throw ArgumentException.
