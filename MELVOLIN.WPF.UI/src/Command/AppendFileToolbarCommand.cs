@@ -34,8 +34,7 @@ namespace MELVOLIN.WPF.UI.Command
                 {
                     try
                     {
-                        string[] fileNames = openFileDialog.FileNames;
-                        MelvolinUserControlViewModel.AppendFiles(fileNames);
+                        MelvolinUserControlViewModel.AppendFiles(openFileDialog.FileNames);
                     }
                     catch (Exception ex)
                     {

@@ -25,8 +25,7 @@ internal class CalculateQualityToolbarCommand : BaseToolbarCommand
             // Task.Run keeps the calculation off the calling thread.
             Task.Run(() =>
             {
-                var result = MelvolinUserControlViewModel.CalculateQualityScore();
-                return result;
+                return MelvolinUserControlViewModel.CalculateQualityScore();
             }).ContinueWith(task => // Continue on UI thread:
             {
                 // If the calculation threw, its error is shown and no result is passed on.
@@ -37,10 +36,9 @@ internal class CalculateQualityToolbarCommand : BaseToolbarCommand
                     return;
                 }
 
-                var result = task.Result;
                 // FromCurrentSynchronizationContext requires Execute to run on the UI thread;
                 // otherwise it throws.
-                MelvolinUserControlViewModel.OnQualityScoreCalculated(result);
+                MelvolinUserControlViewModel.OnQualityScoreCalculated(task.Result);
             }, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
 
     }

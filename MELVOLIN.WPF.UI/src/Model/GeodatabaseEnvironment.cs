@@ -24,8 +24,6 @@ internal static class GeodatabaseEnvironment
             return Path.Combine(Directory.GetParent(geodatabasePath).FullName, "MELVOLIN_Workspace.gdb");
         }
 
-        geodatabasePath = Path.Combine(Path.GetTempPath(), "MELVOLIN_Workspace.gdb");
-
-        return geodatabasePath;
+        return Path.Combine(Path.GetTempPath(), "MELVOLIN_Workspace.gdb");
     }
 }
