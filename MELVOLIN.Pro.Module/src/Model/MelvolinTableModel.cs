@@ -1174,7 +1174,7 @@ namespace MELVOLIN.Pro.Module.Model
             try
             {
                 var objectIdField = dataset.ObjectIdFieldName;
-                var calculatedFields = new List<MelvolinFieldDefinition>();
+                var fieldDefinitions = new List<MelvolinFieldDefinition>();
 
                 var fieldDescriptions = dataset.FieldDescriptions;
                 var fieldCount = fieldDescriptions.Count;
@@ -1185,7 +1185,7 @@ namespace MELVOLIN.Pro.Module.Model
                 {
                     var melvolinFieldDefinition = new MelvolinFieldDefinition(-1, "UID", true);
                     melvolinFieldDefinition.FieldType = MELVOLIN.Contracts.FieldType.RowID;
-                    calculatedFields.Add(melvolinFieldDefinition);
+                    fieldDefinitions.Add(melvolinFieldDefinition);
                 }
 
                 for (var i = 0; i < fieldCount; i++)
@@ -1204,7 +1204,7 @@ namespace MELVOLIN.Pro.Module.Model
                         // The OID column is inserted at index 0 so it becomes the first attribute.
                         // GetObjectIds reads column 0 as the object id, and GetFieldMapping
                         // expects the OID leaf attribute to be the first one dequeued.
-                        calculatedFields.Insert(0, melvolinFieldDefinition);
+                        fieldDefinitions.Insert(0, melvolinFieldDefinition);
                     }
                     else
                     {
@@ -1227,7 +1227,7 @@ namespace MELVOLIN.Pro.Module.Model
                             // the ArcGIS FieldType values for the types accepted by the check
                             // above.
                             melvolinFieldDefinition.FieldType = (MELVOLIN.Contracts.FieldType)fieldType;
-                            calculatedFields.Add(melvolinFieldDefinition);
+                            fieldDefinitions.Add(melvolinFieldDefinition);
                         }
                     }
                 }
@@ -1235,14 +1235,14 @@ namespace MELVOLIN.Pro.Module.Model
                 IAttribute attributeX = null;
                 IAttribute attributeY = null;
 
-                foreach (var calculatedField in calculatedFields)
+                foreach (var fieldDefinition in fieldDefinitions)
                 {
-                    if (MELVOLIN.Contracts.FieldType.RowID == calculatedField.FieldType)
+                    if (MELVOLIN.Contracts.FieldType.RowID == fieldDefinition.FieldType)
                     {
                         // Row id columns are created with every edit, delete, move, redefine and
                         // rename permission turned off, so the key column cannot be changed in the
                         // tab.
-                        if (melvolinViewModel.Attributes.AddAttribute(calculatedField.OriginalName, "####") is IAttribute
+                        if (melvolinViewModel.Attributes.AddAttribute(fieldDefinition.OriginalName, "####") is IAttribute
                             uidAttribute)
                         {
                             uidAttribute.AllowEdit = false;
@@ -1255,11 +1255,11 @@ namespace MELVOLIN.Pro.Module.Model
                     else
                     {
                         // Geometry never reaches this point from the loop above, because only
-                        // OID and the listed scalar types are added to calculatedFields.
-                        if (MELVOLIN.Contracts.FieldType.Geometry != calculatedField.FieldType)
+                        // OID and the listed scalar types are added to fieldDefinitions.
+                        if (MELVOLIN.Contracts.FieldType.Geometry != fieldDefinition.FieldType)
                         {
-                            melvolinViewModel.Attributes.AddAttribute(calculatedField.OriginalName,
-                                GetAttributeFormat(calculatedField.FieldType));
+                            melvolinViewModel.Attributes.AddAttribute(fieldDefinition.OriginalName,
+                                GetAttributeFormat(fieldDefinition.FieldType));
                         }
                     }
                 }
@@ -1279,9 +1279,9 @@ namespace MELVOLIN.Pro.Module.Model
                 // still gets a valid buffer and the modulo below never divides by zero.
                 var internalBufferSize = Math.Min(100, maxCount);
                 internalBufferSize = Math.Max(1, internalBufferSize);
-                var calculatedFieldCount = calculatedFields.Count;
+                var fieldDefinitionCount = fieldDefinitions.Count;
                 var buffer = Array.CreateInstance(typeof(object), internalBufferSize,
-                    calculatedFieldCount);
+                    fieldDefinitionCount);
 
                 using (var rows = dataset.Search())
                 {
@@ -1329,10 +1329,10 @@ namespace MELVOLIN.Pro.Module.Model
                         #endregion
 
                         var row = rows.Current;
-                        for (var i = 0; i < calculatedFieldCount; i++)
+                        for (var i = 0; i < fieldDefinitionCount; i++)
                         {
-                            var calculatedField = calculatedFields[i];
-                            if (calculatedField.CalculatedField)
+                            var fieldDefinition = fieldDefinitions[i];
+                            if (fieldDefinition.CalculatedField)
                             {
                                 // A calculated field (the generated UID column) gets a running
                                 // number over the whole load: the first row gives 1, the 101st
@@ -1343,7 +1343,7 @@ namespace MELVOLIN.Pro.Module.Model
 
                             // FieldIndex comes from dataset.FindField. This lookup treats it as an
                             // index into fieldDescriptions, so the two orders must match.
-                            var fieldDescription = fieldDescriptions[calculatedField.FieldIndex];
+                            var fieldDescription = fieldDescriptions[fieldDefinition.FieldIndex];
                             object value = null;
                             // ReSharper disable once MergeIntoPattern
                             if (FieldType.OID == fieldDescription.Type)
@@ -1395,10 +1395,10 @@ namespace MELVOLIN.Pro.Module.Model
                     {
                         // Only the filled rows are copied, so stale rows from the previous batch
                         // are never appended. Array.Copy on two-dimensional arrays copies in
-                        // row-major order, which means position * calculatedFieldCount elements
+                        // row-major order, which means position * fieldDefinitionCount elements
                         // cover exactly the first position rows.
-                        Array remainingBuffer = new object[position, calculatedFieldCount];
-                        Array.Copy(buffer, remainingBuffer, position * calculatedFieldCount);
+                        Array remainingBuffer = new object[position, fieldDefinitionCount];
+                        Array.Copy(buffer, remainingBuffer, position * fieldDefinitionCount);
                         try
                         {
                             SendToInfoZoom(melvolinViewModel, ref remainingBuffer, null);
