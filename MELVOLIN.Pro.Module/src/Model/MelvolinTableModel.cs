@@ -472,16 +472,16 @@ namespace MELVOLIN.Pro.Module.Model
                     var found = 0 < melvolinViewModel.QualifiedRecordCount
                         ? melvolinViewModel.FindQualifiedRecords(objectIds, idAttribute)
                         : melvolinViewModel.FindRecords(objectIds, idAttribute);
-                    foreach (var kvp2 in modifiedRecords)
+                    foreach (var modifiedRecord in modifiedRecords)
                     {
-                        var objectId = kvp2.Key;
+                        var objectId = modifiedRecord.Key;
                         if (found.TryGetValue(objectId, out var record))
                         {
                             var melvolinRecord = new MelvolinRecord(record);
-                            foreach (var attributes in kvp2.Value)
+                            foreach (var attributeValue in modifiedRecord.Value)
                             {
-                                var melvolinAttribute = attributes.Key;
-                                var value = attributes.Value;
+                                var melvolinAttribute = attributeValue.Key;
+                                var value = attributeValue.Value;
                                 melvolinAttribute.SetValue(melvolinRecord, value);
                             }
                         }
