@@ -645,7 +645,7 @@ namespace MELVOLIN.Pro.Module.Model
                 return;
             }
 
-            if (0 == string.Compare(evt.PropertyName, nameof(Map.Name), StringComparison.OrdinalIgnoreCase))
+            if (0 == string.Compare(evt.PropertyName, nameof(MapMember.Name), StringComparison.OrdinalIgnoreCase))
             {
                 var dataset = ArcGisMapMemberWrapper.Create(mapMember);
                 if (_registeredDatasets.TryGetValue(dataset, out var melvolinTabItem))
