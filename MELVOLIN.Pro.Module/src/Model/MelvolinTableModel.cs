@@ -639,8 +639,7 @@ namespace MELVOLIN.Pro.Module.Model
 
         private void MapMember_PropertyChanged(object sender, PropertyChangedEventArgs evt)
         {
-            // The second test alone is enough; a null or non-MapMember sender fails both.
-            if (null == (sender as MapMember) || (sender as MapMember) is not MapMember mapMember)
+            if (sender is not MapMember mapMember)
             {
                 return;
             }
@@ -1073,8 +1072,7 @@ namespace MELVOLIN.Pro.Module.Model
 
         private void ConnectionChanged(object sender, EventArgs evt)
         {
-            if (null == (sender as MelvolinUserControlViewModel) ||
-                sender is not MelvolinUserControlViewModel melvolinViewModel)
+            if (sender is not MelvolinUserControlViewModel melvolinViewModel)
             {
                 return;
             }
