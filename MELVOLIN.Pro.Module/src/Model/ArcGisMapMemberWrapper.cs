@@ -63,14 +63,14 @@ namespace MELVOLIN.Pro.Module.Model
         /// </summary>
         public static ArcGisMapMemberWrapper Create(MapMember mapMember)
         {
-            if (Instances.TryGetValue(mapMember, out var element))
+            if (Instances.TryGetValue(mapMember, out var wrapper))
             {
-                return element;
+                return wrapper;
             }
 
-            element = new ArcGisMapMemberWrapper(mapMember);
-            Instances.Add(mapMember, element);
-            return element;
+            wrapper = new ArcGisMapMemberWrapper(mapMember);
+            Instances.Add(mapMember, wrapper);
+            return wrapper;
         }
 
         /// <summary>
@@ -359,14 +359,14 @@ namespace MELVOLIN.Pro.Module.Model
 
             var whereBuilder = new StringBuilder();
             whereBuilder.AppendFormat(CultureInfo.InvariantCulture, "{0} IN (", ObjectIdFieldName);
-            var first = false;
+            var afterFirst = false;
             foreach (var id in objectIds)
             {
-                if (first) {
+                if (afterFirst) {
                     whereBuilder.Append(",");
                 }
                 whereBuilder.AppendFormat(CultureInfo.InvariantCulture, "{0}", id);
-                first = true;
+                afterFirst = true;
             }
             whereBuilder.AppendFormat(CultureInfo.InvariantCulture, ")");
 
