@@ -25,14 +25,12 @@ namespace MELVOLIN.Pro.Module.Model
         internal int AttributeCount { get { return _attributeIndices.Count; } }
         public object GetRawValue(AxTable.IAttribute attribute)
         {
-            var attributeIndex = _attributeIndices[attribute];
-            return _buffer[RecordIndex, attributeIndex];
+            return _buffer[RecordIndex, _attributeIndices[attribute]];
         }
 
         public void SetRawValue(AxTable.IAttribute attribute, object value)
         {
-            var attributeIndex = _attributeIndices[attribute];
-            _buffer[RecordIndex, attributeIndex] = value;
+            _buffer[RecordIndex, _attributeIndices[attribute]] = value;
         }
         internal object[,] RawBuffer { get { return _buffer; } }
     }

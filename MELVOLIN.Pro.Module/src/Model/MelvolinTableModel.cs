@@ -660,8 +660,7 @@ namespace MELVOLIN.Pro.Module.Model
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    var dataset = progressEventArgs.Dataset;
-                    RemoveDataset(dataset);
+                    RemoveDataset(progressEventArgs.Dataset);
                 });
             }
         }
@@ -745,8 +744,7 @@ namespace MELVOLIN.Pro.Module.Model
 
             try
             {
-                var headerImage = await GetHeaderImageAsync(mapMemberWrapper);
-                melvolinTabItem.HeaderImage = headerImage;
+                melvolinTabItem.HeaderImage = await GetHeaderImageAsync(mapMemberWrapper);
             }
             catch (Exception ex)
             {
@@ -996,8 +994,7 @@ namespace MELVOLIN.Pro.Module.Model
 
             try
             {
-                var headerImage = await GetHeaderImageAsync(dataset);
-                tabItem.HeaderImage = headerImage;
+                tabItem.HeaderImage = await GetHeaderImageAsync(dataset);
             }
             catch (Exception ex)
             {
@@ -1008,8 +1005,7 @@ namespace MELVOLIN.Pro.Module.Model
             var shapeAttributes = melvolinViewModel.GetSortedShapeAttributes();
             await QueuedTask.Run(() =>
             {
-                var mapping = GetFieldMapping(dataset.FieldDescriptions, attributes, shapeAttributes);
-                dataset.FieldMapping = mapping;
+                dataset.FieldMapping = GetFieldMapping(dataset.FieldDescriptions, attributes, shapeAttributes);
             });
 
             var tabItemsViewModel = MelvolinModule.Current.TableViewsViewModel;
@@ -1056,8 +1052,7 @@ namespace MELVOLIN.Pro.Module.Model
                 MelvolinModule.Current.SuppressMapSelectionEvents = true;
                 try
                 {
-                    var objectIds = tabItem.MelvolinView.ViewModel.SelectedObjectIds;
-                    dataset.Select(objectIds);
+                    dataset.Select(tabItem.MelvolinView.ViewModel.SelectedObjectIds);
                 }
                 catch (Exception ex)
                 {
