@@ -61,22 +61,22 @@ namespace MELVOLIN.Pro.Workflow
 				case FieldType.FieldTypeDate:
                     // The casts to DateTime and double are unboxing casts, so a value of another
                     // boxed type, such as an int for a double field, throws InvalidCastException.
-                    var dt = (DateTime)value;
-                    _row.SetDate(fieldName, dt);
+                    var date = (DateTime)value;
+                    _row.SetDate(fieldName, date);
 					break;
 				case FieldType.FieldTypeInteger:
 					// A value that cannot be converted to Int32 is written as Int32.MinValue, and
 					// no exception is raised.
-					var v = Int32.MinValue;
+					var integer = Int32.MinValue;
 					try
 					{
-                        v = Convert.ToInt32(value);
+                        integer = Convert.ToInt32(value);
 					}
 					catch
 					{
-						v = Int32.MinValue;
+						integer = Int32.MinValue;
 					}
-                    _row.SetInteger(fieldName, v);
+                    _row.SetInteger(fieldName, integer);
 					break;
 				case FieldType.FieldTypeDouble:
                     _row.SetDouble(fieldName, (double)value);
@@ -84,17 +84,17 @@ namespace MELVOLIN.Pro.Workflow
 			    default:
 			        // Any other field type is treated as text; non-string values and empty strings
 			        // become null.
-			        var s1 = value as string;
-			        if (!String.IsNullOrEmpty(s1))
+			        var text = value as string;
+			        if (!String.IsNullOrEmpty(text))
 			        {
 			            // Strings are cut to 9999 characters, the length given to text fields when
 			            // tables are created.
-			            if (9999 < s1.Length)
+			            if (9999 < text.Length)
 			            {
-			                s1 = s1.Substring(0, 9999);
+			                text = text.Substring(0, 9999);
 			            }
 
-			            _row.SetString(fieldName, s1);
+			            _row.SetString(fieldName, text);
 			        }
 			        else
 			        {

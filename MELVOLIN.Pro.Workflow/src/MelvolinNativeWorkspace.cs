@@ -41,15 +41,15 @@ namespace MELVOLIN.Pro.Workflow
 		{
 			// A HashSet keeps reference identity only, because the definitions do not override
 			// equality, so equal names are not merged.
-			var list = new HashSet<ITableDefinition>();
+			var definitions = new HashSet<ITableDefinition>();
 
 			// Get the ones in the root folder.
 			var tableList = GetChildDatasets("\\");
 			foreach (var tableName in tableList)
 			{
 				// All backslashes are stripped, so "\\Roads" gives "Roads".
-				var sub = tableName.Replace("\\", string.Empty);
-				list.Add(new MelvolinTableDefinition(sub));
+				var shortName = tableName.Replace("\\", string.Empty);
+				definitions.Add(new MelvolinTableDefinition(shortName));
 			}
 
 			// Get the tables in the feature datasets.
@@ -62,13 +62,13 @@ namespace MELVOLIN.Pro.Workflow
 				{
 					// The dataset path prefix is removed first, so "\\FD\\Roads" under "\\FD"
 					// gives "Roads"; tables in different datasets can share a short name.
-					var sub = fdTableName.Remove(0, featureDataset.Length).Replace("\\", string.Empty);
-					list.Add(new MelvolinTableDefinition(sub));
+					var shortName = fdTableName.Remove(0, featureDataset.Length).Replace("\\", string.Empty);
+					definitions.Add(new MelvolinTableDefinition(shortName));
 				}
 			}
 
 			// Give the result
-			return list.ToArray();
+			return definitions.ToArray();
 		}
 
 	    private IEnumerable<string> GetChildDatasets(string parentItem, string datasetType = "")
@@ -151,10 +151,10 @@ namespace MELVOLIN.Pro.Workflow
             }
 
 			//Make sure the name contains only valid characters.
-			Regex r = new Regex("[^A-Za-z0-9]");
+			Regex invalidCharacter = new Regex("[^A-Za-z0-9]");
 			// Each character outside ASCII letters and digits becomes an underscore, e.g. "2024
 			// data" gives "2024_data".
-			validatedTableName = r.Replace(validatedTableName, "_");
+			validatedTableName = invalidCharacter.Replace(validatedTableName, "_");
 
 			// Make sure the string doesn't start with a number.
             if (string.IsNullOrEmpty(validatedTableName))
@@ -163,9 +163,9 @@ namespace MELVOLIN.Pro.Workflow
             }
             else
             {
-                Regex r2 = new Regex("[^A-Za-z]");
-                var s = validatedTableName.Substring(0, 1);
-                if (r2.IsMatch(s))
+                Regex nonLetter = new Regex("[^A-Za-z]");
+                var firstCharacter = validatedTableName.Substring(0, 1);
+                if (nonLetter.IsMatch(firstCharacter))
                 {
                     // A leading digit or underscore gets a "T" prefix, e.g. "2024_data" gives
                     // "T2024_data".
@@ -203,8 +203,8 @@ namespace MELVOLIN.Pro.Workflow
             }
 
 			//Make sure the name contains only valid characters.
-			Regex r2 = new Regex("[^A-Za-z0-9]");
-			validatedFieldName = r2.Replace(validatedFieldName, "_");
+			Regex invalidCharacter = new Regex("[^A-Za-z0-9]");
+			validatedFieldName = invalidCharacter.Replace(validatedFieldName, "_");
             // Make sure the string doesn't start with a number.
             if (string.IsNullOrEmpty(validatedFieldName))
             {
@@ -212,9 +212,9 @@ namespace MELVOLIN.Pro.Workflow
             }
             else
             {
-                Regex r1 = new Regex("[^A-Za-z]");
-                var s = validatedFieldName.Substring(0, 1);
-                if (r1.IsMatch(s))
+                Regex nonLetter = new Regex("[^A-Za-z]");
+                var firstCharacter = validatedFieldName.Substring(0, 1);
+                if (nonLetter.IsMatch(firstCharacter))
                 {
                     validatedFieldName = $"{"F"}{validatedFieldName}";
                 }
