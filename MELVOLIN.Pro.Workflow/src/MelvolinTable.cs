@@ -94,7 +94,7 @@ namespace MELVOLIN.Pro.Workflow
         public void InsertRow()
         {
             // The created row is disposed at once; only the insert is needed.
-            using (var native = _table.CreateRow(_rowBuffer))
+            using (var row = _table.CreateRow(_rowBuffer))
             {
             }
         }

@@ -339,19 +339,19 @@ namespace MELVOLIN.Pro.Workflow
             return true;
         }
 
-        public static string ValidateName(string name, string firstChar)
+        public static string ValidateName(string name, string prefix)
         {
             // can't start with a number problem found in sharing tables. expose?        
-            var pattern = "^(?=[^a-zA-Z])";
+            var leadingNonLetter = "^(?=[^a-zA-Z])";
             // Every character other than a letter or digit becomes "_".
-            var pattern2 = "[^a-zA-Z0-9]";
-            var replacement = firstChar;
+            var invalidCharacter = "[^a-zA-Z0-9]";
+            var replacement = prefix;
             var replacement2 = "_";
 
             // The prefix goes in front of a name that starts with another character than a
             // letter. For example "9abc" becomes "t_9abc". An empty name stays empty.
-            name = Regex.Replace(name, pattern, replacement);
-            name = Regex.Replace(name, pattern2, replacement2);
+            name = Regex.Replace(name, leadingNonLetter, replacement);
+            name = Regex.Replace(name, invalidCharacter, replacement2);
 
             return name;
         }

@@ -4,9 +4,9 @@ namespace MELVOLIN.Pro.Workflow.Data
 {
     public class Field
     {
-        public Field(Description field)
+        public Field(Description description)
         {
-            Description = field;
+            Description = description;
         }
 
         public Description Description { get; set; }
