@@ -44,17 +44,16 @@ namespace MELVOLIN.Pro.Workflow
 
 		private static SpatialReference CreateSpatialReference(SpatialReferenceInfo referenceInfo)
 		{
-			var spatialReference = new SpatialReference
+			return new SpatialReference
 			{
 				spatialReferenceID = referenceInfo.auth_srid,
 				spatialReferenceText = referenceInfo.srtext
 			};
-			return spatialReference;
 		}
 
         private static SpatialReference CreateWgs84()
         {
-            var wgs84 = new SpatialReference()
+            return new SpatialReference()
             {
                 spatialReferenceText = "GEOGCS[\"GCS_WGS_1984\",DATUM[\"D_WGS_1984\",SPHEROID[\"WGS_1984\",6378137.0,298.257223563]],PRIMEM[\"Greenwich\",0.0],UNIT[\"Degree\",0.0174532925199433]]",
                 spatialReferenceID = 4326,
@@ -63,7 +62,6 @@ namespace MELVOLIN.Pro.Workflow
                 xyResolution = 1E-09,
                 xyTolerance = 8.98315E-09,
             };
-            return wgs84;
 		}
 	}
 }

@@ -57,8 +57,7 @@ namespace MELVOLIN.Pro.Workflow
             _table.SetWriteLock();
             _isLoading = true;
             _row = _table.CreateRowObject();
-            var rowBuffer = new MelvolinNativeRowBuffer(_row, _fieldDefinitions);
-            return rowBuffer;
+            return new MelvolinNativeRowBuffer(_row, _fieldDefinitions);
 		}
 
         public int OidFieldIndex { get; set; }

@@ -131,8 +131,7 @@ namespace MELVOLIN.Pro.Workflow
 			}
 			
 			var nativeTable = _geodatabase.CreateTable(tableName, fieldDefinitionList.ToArray(), string.Empty);
-			var melvolinTable = new MelvolinNativeTable(nativeTable, _path, tableName, fieldDefinitionList);
-			return melvolinTable;
+			return new MelvolinNativeTable(nativeTable, _path, tableName, fieldDefinitionList);
 		}
 
 		/// <summary>
@@ -349,8 +348,7 @@ namespace MELVOLIN.Pro.Workflow
 			}
 
 			var nativeTable = _geodatabase.CreateTable(tableName, fieldDefinitionList.ToArray(), string.Empty);
-			var melvolinTable = new MelvolinNativeTable(nativeTable, _path, tableName, fieldDefinitionList);
-			return melvolinTable;
+			return new MelvolinNativeTable(nativeTable, _path, tableName, fieldDefinitionList);
 		}
 	}
 }

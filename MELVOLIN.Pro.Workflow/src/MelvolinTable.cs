@@ -33,7 +33,7 @@ namespace MELVOLIN.Pro.Workflow
             _fieldTypes = new Dictionary<string, MelvolinTableFieldDescription>();
             // The definition is read inside QueuedTask.Run, since Pro SDK data calls are made on
             // that worker thread.
-            var queuedTask = ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
+            await ArcGIS.Desktop.Framework.Threading.Tasks.QueuedTask.Run(() =>
             {
                 var tableDef = _table.GetDefinition();
                 var fieldList = tableDef.GetFields();
@@ -57,7 +57,6 @@ namespace MELVOLIN.Pro.Workflow
                     _fieldTypes.Add(fieldName, new MelvolinTableFieldDescription { FieldIdx = fieldIndex, FieldType = fieldType });
                 }
             });
-            await queuedTask;
         }
 
         public string WorkspaceConnectionString
@@ -66,8 +65,7 @@ namespace MELVOLIN.Pro.Workflow
             {
                 using (var datastore = _table.GetDatastore())
                 {
-                    var workspaceConnectionString = datastore.GetConnectionString();
-                    return workspaceConnectionString;
+                    return datastore.GetConnectionString();
                 }
             }
         }
@@ -83,8 +81,7 @@ namespace MELVOLIN.Pro.Workflow
             
             // The buffer gets the dictionary object itself, which fills in later, but gets the
             // current ShapeFieldIndex by value, which may still be -1 on the first call.
-            MelvolinRowBuffer rowBuffer = new MelvolinRowBuffer(_rowBuffer, _fieldTypes, ShapeFieldIndex);
-            return rowBuffer;
+            return new MelvolinRowBuffer(_rowBuffer, _fieldTypes, ShapeFieldIndex);
         }
 
         public int OidFieldIndex { get; set; }

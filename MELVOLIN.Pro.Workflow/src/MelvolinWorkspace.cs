@@ -94,8 +94,7 @@ namespace MELVOLIN.Pro.Workflow
             var geomType = GeometryType.Unknown;
             // Only point, polyline and polygon are mapped. Any other type stays Unknown, and the
             // method returns null.
-            var geomtype = geometryDefinition.GeometryType;
-            switch (geomtype)
+            switch (geometryDefinition.GeometryType)
             {
                 case Contracts.GeometryType.Point:
                     geomType = GeometryType.Point;
@@ -307,8 +306,7 @@ namespace MELVOLIN.Pro.Workflow
         private ShapeDescription CreateShapeField(GeometryType geomType, int wkid)
         {
             var spatialReference = CreateSpatialReference(wkid);
-            var shapeDescription = new ShapeDescription(geomType, spatialReference);
-            return shapeDescription;
+            return new ShapeDescription(geomType, spatialReference);
         }
 
         /// <summary>
@@ -345,13 +343,11 @@ namespace MELVOLIN.Pro.Workflow
             var leadingNonLetter = "^(?=[^a-zA-Z])";
             // Every character other than a letter or digit becomes "_".
             var invalidCharacter = "[^a-zA-Z0-9]";
-            var replacement = prefix;
-            var replacement2 = "_";
 
             // The prefix goes in front of a name that starts with another character than a
             // letter. For example "9abc" becomes "t_9abc". An empty name stays empty.
-            name = Regex.Replace(name, leadingNonLetter, replacement);
-            name = Regex.Replace(name, invalidCharacter, replacement2);
+            name = Regex.Replace(name, leadingNonLetter, prefix);
+            name = Regex.Replace(name, invalidCharacter, "_");
 
             return name;
         }
