@@ -89,9 +89,9 @@ namespace MELVOLIN.Pro.Workflow
 			        {
 			            // Strings are cut to 9999 characters, the length given to text fields when
 			            // tables are created.
-			            if (9999 < text.Length)
+			            if (MelvolinWorkspace.TextFieldLength < text.Length)
 			            {
-			                text = text.Substring(0, 9999);
+			                text = text.Substring(0, MelvolinWorkspace.TextFieldLength);
 			            }
 
 			            _row.SetString(fieldName, text);

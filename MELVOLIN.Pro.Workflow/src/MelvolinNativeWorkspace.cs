@@ -112,7 +112,7 @@ namespace MELVOLIN.Pro.Workflow
 						break;
 					default:
 						fieldDef.Type = FieldType.FieldTypeString;
-						fieldDef.Length = 9999;
+						fieldDef.Length = MelvolinWorkspace.TextFieldLength;
 						break;
 				}
 
@@ -226,7 +226,7 @@ namespace MELVOLIN.Pro.Workflow
 				validatedFieldName = $"{validatedFieldName}_2";
 			}
 
-			if (String.Compare(validatedFieldName, "Shape", StringComparison.OrdinalIgnoreCase) == 0)
+			if (String.Compare(validatedFieldName, MelvolinNativeRowBuffer.ShapeFieldName, StringComparison.OrdinalIgnoreCase) == 0)
 			{
 				validatedFieldName = $"{validatedFieldName}_2";
 			}
@@ -284,7 +284,7 @@ namespace MELVOLIN.Pro.Workflow
 							break;
 						default:
 							fieldDef.Type = FieldType.FieldTypeString;
-							fieldDef.Length = 9999;
+							fieldDef.Length = MelvolinWorkspace.TextFieldLength;
 							break;
 					}
 
