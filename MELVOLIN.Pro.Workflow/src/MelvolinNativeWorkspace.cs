@@ -168,7 +168,7 @@ namespace MELVOLIN.Pro.Workflow
                 {
                     // A leading digit or underscore gets a "T" prefix, e.g. "2024_data" gives
                     // "T2024_data".
-                    validatedTableName = $"{"T"}{validatedTableName}";
+                    validatedTableName = $"T{validatedTableName}";
                 }
             }
 
@@ -215,7 +215,7 @@ namespace MELVOLIN.Pro.Workflow
                 var firstCharacter = validatedFieldName.Substring(0, 1);
                 if (nonLetter.IsMatch(firstCharacter))
                 {
-                    validatedFieldName = $"{"F"}{validatedFieldName}";
+                    validatedFieldName = $"F{validatedFieldName}";
                 }
             }
 
@@ -326,8 +326,6 @@ namespace MELVOLIN.Pro.Workflow
 			if (spatialReference != null)
 			{
                 geometryDef.spatialReference = spatialReference;
-				shapeFieldDef.geometryDef = geometryDef;
-
 				shapeFieldDef.geometryDef = geometryDef;
 
 				// Shape goes at index 1, right after the OID; the list always holds at least the

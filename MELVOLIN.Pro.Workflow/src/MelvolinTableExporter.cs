@@ -342,11 +342,11 @@ namespace MELVOLIN.Pro.Workflow
                     // for the 7th, not a whole date.
                     case "d":
                     case "t":
-                        return string.Format($"{dateTime.Day}");
+                        return $"{dateTime.Day}";
                     case "m":
-                        return string.Format($"{dateTime.Month}");
+                        return $"{dateTime.Month}";
                     case "j":
-                        return string.Format($"{dateTime.Year}");
+                        return $"{dateTime.Year}";
                     default:
                         // replace with value to support more than two chars
                         string validFormat = format;
