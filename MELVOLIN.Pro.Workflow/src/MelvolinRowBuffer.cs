@@ -9,8 +9,8 @@ using FieldType = ArcGIS.Core.Data.FieldType;
 namespace MELVOLIN.Pro.Workflow
 {
     /// <summary>
-    /// Cached position and type of one field, keyed by field name in MelvolinTableFieldDescription
-    /// lookups.
+    /// Cached position and type of one field, kept by field name in the field cache of
+    /// MelvolinTable and read by MelvolinRowBuffer.
     /// </summary>
     public class MelvolinTableFieldDescription
     {
