@@ -73,9 +73,9 @@ namespace MELVOLIN.Pro.Workflow
 
 	    private IEnumerable<string> GetChildDatasets(string parentItem, string datasetType = "")
 	    {
-	        foreach (var s in _geodatabase.GetChildDatasets(parentItem, datasetType))
+	        foreach (var datasetPath in _geodatabase.GetChildDatasets(parentItem, datasetType))
 	        {
-	            yield return s;
+	            yield return datasetPath;
 	        }
 	    }
 

@@ -53,11 +53,11 @@ namespace MELVOLIN.Pro.Workflow
         private Geodatabase GetProjectDefaultGeodatabase()
         {
             // we cannot write a project geodatabase to Database Servers. this is verified when the user browse to the server.
-            foreach (GDBProjectItem geodatabase in Project.Current.GetItems<GDBProjectItem>())
+            foreach (GDBProjectItem projectItem in Project.Current.GetItems<GDBProjectItem>())
             {
-                if (geodatabase.IsDefault)
+                if (projectItem.IsDefault)
                 {
-                    using (var datastore = geodatabase.GetDatastore())
+                    using (var datastore = projectItem.GetDatastore())
                     {
                         if (datastore is UnknownDatastore)
                         {
@@ -151,13 +151,13 @@ namespace MELVOLIN.Pro.Workflow
                     {
                         // The attribute fields are added in a second build, after the feature
                         // class exists. This second build reuses the same schema builder.
-                        var fc = new FeatureClassDescription(_geodatabase.GetDefinition<FeatureClassDefinition>(featureClassName));
+                        var createdDescription = new FeatureClassDescription(_geodatabase.GetDefinition<FeatureClassDefinition>(featureClassName));
                         var additionalFields = CreateAdditionalFields(fieldDefinitions);
-                        var allFields = new List<FieldDescription>(fc.FieldDescriptions);
+                        var allFields = new List<FieldDescription>(createdDescription.FieldDescriptions);
                         allFields.AddRange(additionalFields);
 
-                        var fc2 = new FeatureClassDescription(fc.Name, allFields, fc.ShapeDescription);
-                        schemaBuilder.Modify(fc2);
+                        var modifiedDescription = new FeatureClassDescription(createdDescription.Name, allFields, createdDescription.ShapeDescription);
+                        schemaBuilder.Modify(modifiedDescription);
                         if (!schemaBuilder.Build())
                         {
                             var errorList = schemaBuilder.ErrorMessages;
