@@ -41,15 +41,15 @@ namespace MELVOLIN.Pro.Workflow
 		{
 			// A HashSet keeps reference identity only, because the definitions do not override
 			// equality, so equal names are not merged.
-			var list = new HashSet<ITableDefinition>();
+			var definitions = new HashSet<ITableDefinition>();
 
 			// Get the ones in the root folder.
 			var tableList = GetChildDatasets("\\");
 			foreach (var tableName in tableList)
 			{
 				// All backslashes are stripped, so "\\Roads" gives "Roads".
-				var sub = tableName.Replace("\\", string.Empty);
-				list.Add(new MelvolinTableDefinition(sub));
+				var shortName = tableName.Replace("\\", string.Empty);
+				definitions.Add(new MelvolinTableDefinition(shortName));
 			}
 
 			// Get the tables in the feature datasets.
@@ -62,20 +62,20 @@ namespace MELVOLIN.Pro.Workflow
 				{
 					// The dataset path prefix is removed first, so "\\FD\\Roads" under "\\FD"
 					// gives "Roads"; tables in different datasets can share a short name.
-					var sub = fdTableName.Remove(0, featureDataset.Length).Replace("\\", string.Empty);
-					list.Add(new MelvolinTableDefinition(sub));
+					var shortName = fdTableName.Remove(0, featureDataset.Length).Replace("\\", string.Empty);
+					definitions.Add(new MelvolinTableDefinition(shortName));
 				}
 			}
 
 			// Give the result
-			return list.ToArray();
+			return definitions.ToArray();
 		}
 
 	    private IEnumerable<string> GetChildDatasets(string parentItem, string datasetType = "")
 	    {
-	        foreach (var s in _geodatabase.GetChildDatasets(parentItem, datasetType))
+	        foreach (var datasetPath in _geodatabase.GetChildDatasets(parentItem, datasetType))
 	        {
-	            yield return s;
+	            yield return datasetPath;
 	        }
 	    }
 
@@ -112,7 +112,7 @@ namespace MELVOLIN.Pro.Workflow
 						break;
 					default:
 						fieldDef.Type = FieldType.FieldTypeString;
-						fieldDef.Length = 9999;
+						fieldDef.Length = MelvolinWorkspace.TextFieldLength;
 						break;
 				}
 
@@ -131,8 +131,7 @@ namespace MELVOLIN.Pro.Workflow
 			}
 			
 			var nativeTable = _geodatabase.CreateTable(tableName, fieldDefinitionList.ToArray(), string.Empty);
-			var melvolinTable = new MelvolinNativeTable(nativeTable, _path, tableName, fieldDefinitionList);
-			return melvolinTable;
+			return new MelvolinNativeTable(nativeTable, _path, tableName, fieldDefinitionList);
 		}
 
 		/// <summary>
@@ -151,10 +150,10 @@ namespace MELVOLIN.Pro.Workflow
             }
 
 			//Make sure the name contains only valid characters.
-			Regex r = new Regex("[^A-Za-z0-9]");
+			Regex invalidCharacter = new Regex("[^A-Za-z0-9]");
 			// Each character outside ASCII letters and digits becomes an underscore, e.g. "2024
 			// data" gives "2024_data".
-			validatedTableName = r.Replace(validatedTableName, "_");
+			validatedTableName = invalidCharacter.Replace(validatedTableName, "_");
 
 			// Make sure the string doesn't start with a number.
             if (string.IsNullOrEmpty(validatedTableName))
@@ -163,13 +162,13 @@ namespace MELVOLIN.Pro.Workflow
             }
             else
             {
-                Regex r2 = new Regex("[^A-Za-z]");
-                var s = validatedTableName.Substring(0, 1);
-                if (r2.IsMatch(s))
+                Regex nonLetter = new Regex("[^A-Za-z]");
+                var firstCharacter = validatedTableName.Substring(0, 1);
+                if (nonLetter.IsMatch(firstCharacter))
                 {
                     // A leading digit or underscore gets a "T" prefix, e.g. "2024_data" gives
                     // "T2024_data".
-                    validatedTableName = $"{"T"}{validatedTableName}";
+                    validatedTableName = $"T{validatedTableName}";
                 }
             }
 
@@ -203,8 +202,8 @@ namespace MELVOLIN.Pro.Workflow
             }
 
 			//Make sure the name contains only valid characters.
-			Regex r2 = new Regex("[^A-Za-z0-9]");
-			validatedFieldName = r2.Replace(validatedFieldName, "_");
+			Regex invalidCharacter = new Regex("[^A-Za-z0-9]");
+			validatedFieldName = invalidCharacter.Replace(validatedFieldName, "_");
             // Make sure the string doesn't start with a number.
             if (string.IsNullOrEmpty(validatedFieldName))
             {
@@ -212,11 +211,11 @@ namespace MELVOLIN.Pro.Workflow
             }
             else
             {
-                Regex r1 = new Regex("[^A-Za-z]");
-                var s = validatedFieldName.Substring(0, 1);
-                if (r1.IsMatch(s))
+                Regex nonLetter = new Regex("[^A-Za-z]");
+                var firstCharacter = validatedFieldName.Substring(0, 1);
+                if (nonLetter.IsMatch(firstCharacter))
                 {
-                    validatedFieldName = $"{"F"}{validatedFieldName}";
+                    validatedFieldName = $"F{validatedFieldName}";
                 }
             }
 
@@ -227,7 +226,7 @@ namespace MELVOLIN.Pro.Workflow
 				validatedFieldName = $"{validatedFieldName}_2";
 			}
 
-			if (String.Compare(validatedFieldName, "Shape", StringComparison.OrdinalIgnoreCase) == 0)
+			if (String.Compare(validatedFieldName, MelvolinNativeRowBuffer.ShapeFieldName, StringComparison.OrdinalIgnoreCase) == 0)
 			{
 				validatedFieldName = $"{validatedFieldName}_2";
 			}
@@ -285,7 +284,7 @@ namespace MELVOLIN.Pro.Workflow
 							break;
 						default:
 							fieldDef.Type = FieldType.FieldTypeString;
-							fieldDef.Length = 9999;
+							fieldDef.Length = MelvolinWorkspace.TextFieldLength;
 							break;
 					}
 
@@ -329,8 +328,6 @@ namespace MELVOLIN.Pro.Workflow
                 geometryDef.spatialReference = spatialReference;
 				shapeFieldDef.geometryDef = geometryDef;
 
-				shapeFieldDef.geometryDef = geometryDef;
-
 				// Shape goes at index 1, right after the OID; the list always holds at least the
 				// OID here, so the else branch does not run.
 				if (0 < fieldDefinitionList.Count)
@@ -349,8 +346,7 @@ namespace MELVOLIN.Pro.Workflow
 			}
 
 			var nativeTable = _geodatabase.CreateTable(tableName, fieldDefinitionList.ToArray(), string.Empty);
-			var melvolinTable = new MelvolinNativeTable(nativeTable, _path, tableName, fieldDefinitionList);
-			return melvolinTable;
+			return new MelvolinNativeTable(nativeTable, _path, tableName, fieldDefinitionList);
 		}
 	}
 }

@@ -53,11 +53,11 @@ namespace MELVOLIN.Pro.Workflow
         private Geodatabase GetProjectDefaultGeodatabase()
         {
             // we cannot write a project geodatabase to Database Servers. this is verified when the user browse to the server.
-            foreach (GDBProjectItem geodatabase in Project.Current.GetItems<GDBProjectItem>())
+            foreach (GDBProjectItem projectItem in Project.Current.GetItems<GDBProjectItem>())
             {
-                if (geodatabase.IsDefault)
+                if (projectItem.IsDefault)
                 {
-                    using (var datastore = geodatabase.GetDatastore())
+                    using (var datastore = projectItem.GetDatastore())
                     {
                         if (datastore is UnknownDatastore)
                         {
@@ -94,8 +94,7 @@ namespace MELVOLIN.Pro.Workflow
             var geomType = GeometryType.Unknown;
             // Only point, polyline and polygon are mapped. Any other type stays Unknown, and the
             // method returns null.
-            var geomtype = geometryDefinition.GeometryType;
-            switch (geomtype)
+            switch (geometryDefinition.GeometryType)
             {
                 case Contracts.GeometryType.Point:
                     geomType = GeometryType.Point;
@@ -152,13 +151,13 @@ namespace MELVOLIN.Pro.Workflow
                     {
                         // The attribute fields are added in a second build, after the feature
                         // class exists. This second build reuses the same schema builder.
-                        var fc = new FeatureClassDescription(_geodatabase.GetDefinition<FeatureClassDefinition>(featureClassName));
+                        var createdDescription = new FeatureClassDescription(_geodatabase.GetDefinition<FeatureClassDefinition>(featureClassName));
                         var additionalFields = CreateAdditionalFields(fieldDefinitions);
-                        var allFields = new List<FieldDescription>(fc.FieldDescriptions);
+                        var allFields = new List<FieldDescription>(createdDescription.FieldDescriptions);
                         allFields.AddRange(additionalFields);
 
-                        var fc2 = new FeatureClassDescription(fc.Name, allFields, fc.ShapeDescription);
-                        schemaBuilder.Modify(fc2);
+                        var modifiedDescription = new FeatureClassDescription(createdDescription.Name, allFields, createdDescription.ShapeDescription);
+                        schemaBuilder.Modify(modifiedDescription);
                         if (!schemaBuilder.Build())
                         {
                             var errorList = schemaBuilder.ErrorMessages;
@@ -307,8 +306,7 @@ namespace MELVOLIN.Pro.Workflow
         private ShapeDescription CreateShapeField(GeometryType geomType, int wkid)
         {
             var spatialReference = CreateSpatialReference(wkid);
-            var shapeDescription = new ShapeDescription(geomType, spatialReference);
-            return shapeDescription;
+            return new ShapeDescription(geomType, spatialReference);
         }
 
         /// <summary>
@@ -339,19 +337,17 @@ namespace MELVOLIN.Pro.Workflow
             return true;
         }
 
-        public static string ValidateName(string name, string firstChar)
+        public static string ValidateName(string name, string prefix)
         {
             // can't start with a number problem found in sharing tables. expose?        
-            var pattern = "^(?=[^a-zA-Z])";
+            var leadingNonLetter = "^(?=[^a-zA-Z])";
             // Every character other than a letter or digit becomes "_".
-            var pattern2 = "[^a-zA-Z0-9]";
-            var replacement = firstChar;
-            var replacement2 = "_";
+            var invalidCharacter = "[^a-zA-Z0-9]";
 
             // The prefix goes in front of a name that starts with another character than a
             // letter. For example "9abc" becomes "t_9abc". An empty name stays empty.
-            name = Regex.Replace(name, pattern, replacement);
-            name = Regex.Replace(name, pattern2, replacement2);
+            name = Regex.Replace(name, leadingNonLetter, prefix);
+            name = Regex.Replace(name, invalidCharacter, "_");
 
             return name;
         }
