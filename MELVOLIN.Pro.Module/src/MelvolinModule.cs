@@ -157,10 +157,10 @@ namespace MELVOLIN.Pro.Module
 
                 try
                 {
-                    var tabs = mapViewEventArgs.MapView.GetSelectedStandaloneTables();
+                    var tables = mapViewEventArgs.MapView.GetSelectedStandaloneTables();
                     // The condition is active only for exactly one non-null selected table; zero
                     // or several selections deactivate it.
-                    if (1 == tabs.Count && tabs[0] != null)
+                    if (1 == tables.Count && tables[0] != null)
                     {
                         FrameworkApplication.State.Activate(Strings.esri_mapping_singleStandaloneTableSelectedCondition);
                     }

@@ -43,9 +43,9 @@ namespace MELVOLIN.Pro.Module
 
             // The Windows Forms dialog needs an IWin32Window owner. Wrapping the WPF main window's
             // handle makes the dialog modal to the application window.
-            IntPtr window = new WindowInteropHelper(System.Windows.Application.Current.MainWindow).Handle;
+            IntPtr mainWindowHandle = new WindowInteropHelper(System.Windows.Application.Current.MainWindow).Handle;
             NativeWindow nativeWindow = new NativeWindow();
-            nativeWindow.AssignHandle(window);
+            nativeWindow.AssignHandle(mainWindowHandle);
 
             try
             {

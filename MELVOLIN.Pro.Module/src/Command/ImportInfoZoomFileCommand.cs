@@ -53,21 +53,21 @@ namespace MELVOLIN.Pro.Module.Command
             var view = new MelvolinUserControl(_viewModel);
             var tabItem = new MelvolinTabItem { Header = sourceName, MelvolinView = view };
 
-            var viewModel = MelvolinModule.Current.TableViewsViewModel;
+            var tableViewsViewModel = MelvolinModule.Current.TableViewsViewModel;
             // The tab is added before loading; on a COMException it is logged, the tab removed again
             // and the view model refreshed, while other exceptions propagate and leave the tab in
             // place.
-            viewModel.AddTabItem(tabItem, true);
+            tableViewsViewModel.AddTabItem(tabItem, true);
 
             try
             {
                 _viewModel.LoadFile(fileName, true, false, true);
-                viewModel.ShowTabItem(tabItem);
+                tableViewsViewModel.ShowTabItem(tabItem);
             }
             catch (COMException ex)
             {
                 _logger.Error(ex.Message);
-                viewModel.RemoveTabItem(tabItem);
+                tableViewsViewModel.RemoveTabItem(tabItem);
                 _viewModel.Refresh();
             }
         }

@@ -29,8 +29,8 @@ namespace MELVOLIN.Pro.Module.ViewModel
             _networkModel = new NetworkModel();
             if (_networkModel.IsConnected)
             {
-                var openenData = AddOpen311DataSources();
-                _datasourceTypes.Add(openenData);
+                var open311Type = AddOpen311DataSources();
+                _datasourceTypes.Add(open311Type);
             }
         }
 
@@ -40,24 +40,24 @@ namespace MELVOLIN.Pro.Module.ViewModel
         /// <returns>MelvolinDatasourceType.</returns>
         private MelvolinDatasourceType AddOpen311DataSources()
         {
-            var openenData = new MelvolinDatasourceType
+            var open311Type = new MelvolinDatasourceType
             {
                 Name = "Open311"
             };
 
             // Each endpoint is added independently, so one unreachable city does not stop the
             // others from being listed.
-            AddOpen311DataSource(openenData, "Stadt Bonn",
+            AddOpen311DataSource(open311Type, "Stadt Bonn",
                 new Uri("https://anliegen.bonn.de/georeport/v2"));
-            AddOpen311DataSource(openenData, "Stadt Köln",
+            AddOpen311DataSource(open311Type, "Stadt Köln",
                 new Uri("https://sags-uns.stadt-koeln.de/georeport/v2"));
-            AddOpen311DataSource(openenData, "Stadt Giessen",
+            AddOpen311DataSource(open311Type, "Stadt Giessen",
                 new Uri("https://maengelmelder.giessen.de/georeport/v2"));
-            AddOpen311DataSource(openenData, "Stadt Siegburg",
+            AddOpen311DataSource(open311Type, "Stadt Siegburg",
                 new Uri("http://anliegen.siegburg.de/georeport/v2"));
-            AddOpen311DataSource(openenData, "Stadt Annaberg-Buchholz",
+            AddOpen311DataSource(open311Type, "Stadt Annaberg-Buchholz",
                 new Uri("http://anliegen.annaberg-buchholz.de/georeport/v2"));
-            return openenData;
+            return open311Type;
         }
 
         /// <summary>
@@ -76,14 +76,14 @@ namespace MELVOLIN.Pro.Module.ViewModel
             // list instead of breaking the dialog.
             try
             {
-                var tableSource = new Open311Tablesource(name, endpoint, jurisdictionId);
+                var open311Tablesource = new Open311Tablesource(name, endpoint, jurisdictionId);
 
                 var tablesource = new MelvolinTablesource
                 {
                     Name = name,
                     Icon = new BitmapImage(new Uri("pack://application:,,,/MELVOLIN.Pro.Module;component/Images/Modern_UI_Icons/light/appbar.city.png")),
-                    TableSource = tableSource,
-                    QueryControl = new Open311QueryTablesourceView(tableSource)
+                    TableSource = open311Tablesource,
+                    QueryControl = new Open311QueryTablesourceView(open311Tablesource)
                 };
                 // A source is listed only when its query control ended up with a data context;
                 // otherwise it is dropped silently.

@@ -35,13 +35,13 @@ namespace MELVOLIN.Pro.Module.ViewModel
             if (serviceTypes != null)
             {
                 _parameters = new List<QueryParameterViewModel<string>>();
-                foreach (var sType in serviceTypes)
+                foreach (var serviceType in serviceTypes)
                 {
                     var parameterViewModel = new QueryParameterViewModel<string>
                     {
-                        Name = sType.ServiceName,
+                        Name = serviceType.ServiceName,
                         Enabled = true,
-                        Value = sType.ServiceCode
+                        Value = serviceType.ServiceCode
                     };
                     _parameters.Add(parameterViewModel);
                 }
