@@ -10,12 +10,12 @@ namespace MELVOLIN.Pro.Module.Command
     /// </summary>
     internal class CopyStatisticsToClipboardCommand : ICommand
     {
-        private readonly TableViewDockpaneViewModel _model;
+        private readonly TableViewDockpaneViewModel _viewModel;
         private readonly Logger _logger;
 
-        internal CopyStatisticsToClipboardCommand(TableViewDockpaneViewModel model)
+        internal CopyStatisticsToClipboardCommand(TableViewDockpaneViewModel viewModel)
         {
-            _model = model;
+            _viewModel = viewModel;
             _logger = LogManager.GetCurrentClassLogger();
         }
 
@@ -29,7 +29,7 @@ namespace MELVOLIN.Pro.Module.Command
             // A failed copy is logged.
             try
             {
-                _model.CopyToClipboard();
+                _viewModel.CopyToClipboard();
             }
             catch (Exception ex)
             {
