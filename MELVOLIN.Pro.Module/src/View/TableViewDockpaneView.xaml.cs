@@ -34,7 +34,7 @@ namespace MELVOLIN.Pro.Module.View
             {
                 // Masks the key states so Ctrl held with other keys or mouse buttons still counts
                 // as a copy; without Ctrl the drop is shown as a move.
-                if ((int)(DragDropKeyStates.ControlKey) == ((int)e.KeyStates & (int) (DragDropKeyStates.ControlKey)))
+                if (DragDropKeyStates.ControlKey == (e.KeyStates & DragDropKeyStates.ControlKey))
                 {
                     e.Effects = DragDropEffects.Copy;
                 }
