@@ -17,9 +17,7 @@ namespace MELVOLIN.Pro.Module
                 return;
             }
 
-            var model = MelvolinTableModel.GetInstance();
-
-            model.Add(featureLayer);
+            MelvolinTableModel.GetInstance().Add(featureLayer);
         }
 
         /// <summary>

@@ -17,8 +17,7 @@ namespace MELVOLIN.Pro.Module
                 return;
             }
 
-            var model = MelvolinTableModel.GetInstance();
-            model.Add(standaloneTable);
+            MelvolinTableModel.GetInstance().Add(standaloneTable);
         }
 
         /// <summary>

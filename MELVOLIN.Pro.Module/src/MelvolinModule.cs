@@ -234,8 +234,7 @@ namespace MELVOLIN.Pro.Module
                         case EditCompletedType.Undo:
                             // On undo the cache of the latest recorded operation is rolled back
                             // first, then the undo's creates, modifies and deletes are replayed.
-                            var last = _operationStack.GetLast();
-                            last?.UndoCache();
+                            _operationStack.GetLast()?.UndoCache();
                             ExecuteOperations(editCompletedEventArgs);
                             break;
                         case EditCompletedType.Redo:

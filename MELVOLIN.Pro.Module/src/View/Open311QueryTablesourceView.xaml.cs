@@ -20,8 +20,7 @@ namespace MELVOLIN.Pro.Module.View
             // DataContext, so the control shows unbound.
             try
             {
-                var viewModel = new Open311QueryTableViewModel(tableSource);
-                DataContext = viewModel;
+                DataContext = new Open311QueryTableViewModel(tableSource);
             }
             catch (Exception ex)
             {

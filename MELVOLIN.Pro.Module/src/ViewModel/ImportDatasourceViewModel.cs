@@ -29,8 +29,7 @@ namespace MELVOLIN.Pro.Module.ViewModel
             _networkModel = new NetworkModel();
             if (_networkModel.IsConnected)
             {
-                var open311Type = AddOpen311DataSources();
-                _datasourceTypes.Add(open311Type);
+                _datasourceTypes.Add(AddOpen311DataSources());
             }
         }
 
