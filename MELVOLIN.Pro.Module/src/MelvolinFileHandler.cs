@@ -41,19 +41,19 @@ namespace MELVOLIN.Pro.Module
 
             foreach (var dropDataItem in dropInfo.Items)
             {
-                var tempFileName = dropDataItem.Data.ToString();
+                var fileName = dropDataItem.Data.ToString();
 
                 // Items whose text is not an existing file path are skipped.
-                if (File.Exists(tempFileName))
+                if (File.Exists(fileName))
                 {
                     // Each file is imported on its own. A failure is logged and the remaining
                     // files are still processed.
                     try
                     {
                         var command = new ImportInfoZoomFileCommand(new MelvolinUserControlViewModel());
-                        if (command.CanExecute(tempFileName))
+                        if (command.CanExecute(fileName))
                         {
-                            command.Execute(tempFileName);
+                            command.Execute(fileName);
                         }
                     }
                     catch (Exception ex)
