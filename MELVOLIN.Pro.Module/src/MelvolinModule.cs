@@ -157,10 +157,10 @@ namespace MELVOLIN.Pro.Module
 
                 try
                 {
-                    var tabs = mapViewEventArgs.MapView.GetSelectedStandaloneTables();
+                    var tables = mapViewEventArgs.MapView.GetSelectedStandaloneTables();
                     // The condition is active only for exactly one non-null selected table; zero
                     // or several selections deactivate it.
-                    if (1 == tabs.Count && tabs[0] != null)
+                    if (1 == tables.Count && tables[0] != null)
                     {
                         FrameworkApplication.State.Activate(Strings.esri_mapping_singleStandaloneTableSelectedCondition);
                     }
@@ -234,8 +234,7 @@ namespace MELVOLIN.Pro.Module
                         case EditCompletedType.Undo:
                             // On undo the cache of the latest recorded operation is rolled back
                             // first, then the undo's creates, modifies and deletes are replayed.
-                            var last = _operationStack.GetLast();
-                            last?.UndoCache();
+                            _operationStack.GetLast()?.UndoCache();
                             ExecuteOperations(editCompletedEventArgs);
                             break;
                         case EditCompletedType.Redo:
